@@ -1,0 +1,22 @@
+using System;
+
+namespace DrameTec.Editor
+{
+	
+	/// <summary>
+	/// Represents the method that will handle the <see cref="Editor.ShowSubmitChanges"/> event 
+	/// </summary>
+	public delegate void ClickSubmitEventHandler(object sender, EventArgs e);
+	
+	/// <summary>
+	/// Represents the method that will handle the <see cref="Editor.ShowCancelChanges"/> event 
+	/// </summary>
+	public delegate void ClickCancelEventHandler(object sender, EventArgs e);
+	
+	
+	/// <summary>
+	/// Represents the method that will handle the <see cref="Editor.ContentChanged"/> event 
+	/// </summary>
+	public delegate void ContentChangedEventHandler(object sender, EventArgs e);
+
+}
