@@ -3392,6 +3392,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
                     topToolBar.buttons.Add(toolButton);
                 }
 
+                toolButton = new toolButton();
                 prepareToolButton(toolButton, iBtn, toolbarNode);
                 // Without a fixed toolbar, separator items are left out, but prepareToolButton has
                 // already counted them in barRows.

@@ -1021,7 +1021,7 @@ namespace DrameTec.Editor
 					for (int i = 0; i < mainComponent.SuppressContextMenu.Count; i++)
 					{
 						// Items named custom0 are never removed.
-						if (mainComponent.SuppressContextMenu[i].Name != Editor.ContextMenu.possibleName.custom0)
+						if (mainComponent.SuppressContextMenu[i].Name != ContextMenu.possibleName.custom0)
 						{
 							sb.Append("try{obj_" + getId() + ".RemoveContextMenuItem(\""
 								+ mainComponent.SuppressContextMenu[i].Name + "\");");

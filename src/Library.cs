@@ -114,9 +114,10 @@ namespace DrameTec.Editor {
 
                 bool ok = true;
                 ArrayList list_spell = new ArrayList();
+                ArrayList list_lang = new ArrayList();
                 for (int i = 0; i < langs.Count; i++) {
-                    // Language tags are stripped of brackets and kept at the same index as the
-                    // dictionaries they label.
+                    // Language tags are stripped of brackets; list_lang keeps, for each loaded speller,
+                    // the index of its dictionary and so of its tag.
                     langSpell.Add(JsString(langs[i].Value.Replace("[", "").Replace("]", "")));
                 }
 
@@ -134,6 +135,7 @@ namespace DrameTec.Editor {
                         try {
                             Spelling s = (Spelling)p.Application["oboutSpeller" + words[i].Value];
                             list_spell.Add(s);
+                            list_lang.Add(i);
 
                             // A cached speller is shared by all requests, so the user-file or
                             // cookie words are reloaded on every call to match this request's
@@ -175,6 +177,7 @@ namespace DrameTec.Editor {
 
                                 p.Application["oboutSpeller" + words[i].Value] = s;
                                 list_spell.Add(s);
+                                list_lang.Add(i);
                             }
                         } catch (Exception e) {
                             ok = false;
@@ -242,7 +245,7 @@ namespace DrameTec.Editor {
                                                     }
                                                 }
                                                 if (!errr) {
-                                                    ((DrameTec.SpellChecker.Dictionary.Word)s.Suggestions[ii]).Language = (string)langSpell[j];
+                                                    ((DrameTec.SpellChecker.Dictionary.Word)s.Suggestions[ii]).Language = (string)langSpell[(int)list_lang[j]];
                                                     suggestions.Add(s.Suggestions[ii]);
                                                 }
                                             }

@@ -166,6 +166,87 @@ namespace DrameTec.Editor
 		}
 	}
 
+	/// <summary>
+	/// Registers scripts and hidden fields through ASP.NET AJAX's ScriptManager when the page has one,
+	/// so that they also reach partial postbacks, and through the page's ClientScript otherwise.
+	/// </summary>
+	internal class ScriptManagerHelper
+	{
+		private Control control;
+		private ScriptManager sm;
+
+		public ScriptManagerHelper(Control control)
+		{
+			this.control = control;
+			if (control.Page != null) sm = ScriptManager.GetCurrent(control.Page);
+		}
+
+		/// <summary>Whether the page has a ScriptManager.</summary>
+		public bool IsAjax
+		{
+			get { return sm != null; }
+		}
+
+		public bool IsInAsyncPostBack
+		{
+			get { return sm != null && sm.IsInAsyncPostBack; }
+		}
+
+		public bool IsClientScriptBlockRegistered(string key)
+		{
+			return control.Page.ClientScript.IsClientScriptBlockRegistered(typeof(Editor), key);
+		}
+
+		public bool IsStartupScriptRegistered(string key)
+		{
+			return control.Page.ClientScript.IsStartupScriptRegistered(typeof(Editor), key);
+		}
+
+		/// <summary>The script holds its own tags.</summary>
+		public void RegisterClientScriptBlock(string key, string script)
+		{
+			if (sm != null) ScriptManager.RegisterClientScriptBlock(control, typeof(Editor), key, script, false);
+			else control.Page.ClientScript.RegisterClientScriptBlock(typeof(Editor), key, script, false);
+		}
+
+		/// <summary>The script holds its own tags.</summary>
+		public void RegisterStartupScript(string key, string script)
+		{
+			RegisterStartupScript(key, script, false);
+		}
+
+		public void RegisterStartupScript(string key, string script, bool addScriptTags)
+		{
+			if (sm != null) ScriptManager.RegisterStartupScript(control, typeof(Editor), key, script, addScriptTags);
+			else control.Page.ClientScript.RegisterStartupScript(typeof(Editor), key, script, addScriptTags);
+		}
+
+		public void RegisterHiddenField(string name, string value)
+		{
+			if (sm != null) ScriptManager.RegisterHiddenField(control, name, value);
+			else control.Page.ClientScript.RegisterHiddenField(name, value);
+		}
+
+		public void RegisterOnSubmitStatement(string key, string script)
+		{
+			if (sm != null) ScriptManager.RegisterOnSubmitStatement(control, typeof(Editor), key, script);
+			else control.Page.ClientScript.RegisterOnSubmitStatement(typeof(Editor), key, script);
+		}
+
+		/// <summary>Finds the control with the given ID in container or below it, or null.</summary>
+		public static Control LocateControl(Control container, string id)
+		{
+			if (container == null) return null;
+			if (container.ID == id) return container;
+			foreach (Control c in container.Controls)
+			{
+				Control found = LocateControl(c, id);
+				if (found != null) return found;
+			}
+			return null;
+		}
+	}
+
 	internal class myScriptTag : System.Web.UI.HtmlControls.HtmlControl
 	{
 		private string _Src;

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" %><%= DrameTec.Editor.Library.SpellHTML(this, Request.Form["_dictionaries_path"] ?? "", Request.Form["_dictionaries"] ?? "", Request.Form["_dictionariesLangs"] ?? "", Request.Form["_maxsuggestions"], Request.Form["_CustomDictionaryOnServer"]) %>
