@@ -33,7 +33,7 @@ namespace DrameTec.Editor
 			catch (Exception ex)
 			{
 				if (design) return;
-				throw new Exception("Editor " + kind + ": cannot load '" + path + "' (" + ex.Message + ")", ex);
+				throw new Exception("Editor " + kind + ": cannot load '" + path + "' (" + ex.Message + ")");
 			}
 		}
 

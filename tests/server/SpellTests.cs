@@ -23,24 +23,11 @@ namespace DrameTec.Editor.Tests {
             File.WriteAllText(Path.Combine(d, "a.dic"), "SFX S 0 s .\nhouse/S\nhorse\n");
             File.WriteAllText(Path.Combine(d, "b.dic"), "hose\nhouse\nmouse\n");
             File.WriteAllText(Path.Combine(d, "affix.dic"), "SFX S 0 s ([^y]|[aeiou]y)$\nSFX S y ies [^aeiou]y$\nPFX U 0 un .\ntry/S\nday/S\nhappy/U\nParis\n");
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
             return d;
         }
 
-        // A POST of the spell-check form (and cookie) as the dialog sends it.
-        class Post : SimpleWorkerRequest {
-            byte[] body; string cookie;
-            public Post(string form, string cookie) : base("/", Dir, "spellcheck.aspx", "", new StringWriter()) { body = Encoding.UTF8.GetBytes(form); this.cookie = cookie; }
-            public override string GetHttpVerbName() { return "POST"; }
-            public override string GetKnownRequestHeader(int i) { return i == HeaderContentType ? "application/x-www-form-urlencoded" : i == HeaderContentLength ? body.Length.ToString() : i == HeaderCookie ? cookie : null; }
-            public override byte[] GetPreloadedEntityBody() { return body; }
-            public override bool IsEntireEntityBodyIsPreloaded() { return true; }
-            public override string MapPath(string path) { return Dir + path; }
-            public override string GetAppPathTranslated() { return Dir + "/"; }
-        }
-
         static string Spell(string text, string dics = "en-US.dic", string langs = "[English(US)]", string max = "25", bool onServer = false, string cookie = null) {
-            HttpContext c = HttpContext.Current = new HttpContext(new Post("_ta_=" + HttpUtility.UrlEncode(text), cookie));
+            HttpContext c = HttpContext.Current = new HttpContext(new Request(Dir, "spellcheck.aspx", "_ta_=" + HttpUtility.UrlEncode(text), cookie));
             Page p = new Page();
             p.ProcessRequest(c);
             HttpContext.Current = null;
@@ -64,6 +51,8 @@ namespace DrameTec.Editor.Tests {
         public void SpellHTML_MergesDictionariesSortedAndLimited() {
             Assert.Contains("[[\"hosue\",[\"hose\",\"B\"],[\"house\",\"A\"],[\"horse\",\"A\"]]];", Spell("hosue", "a.dic b.dic", "[A] [B]", "3"));
             Assert.Contains("[\"horse\",\"A\"],[\"houses\",\"A\"],[\"mouse\",\"B\"]]];", Spell("hosue", "a.dic b.dic", "[A] [B]", "0"));
+            // A skipped dictionary does not shift the tags of the ones after it.
+            Assert.Contains("[\"house\",\"A\"]", Spell("hosue", "nope.dic a.dic", "[N] [A]"));
         }
 
         [Fact]
