@@ -427,7 +427,7 @@ namespace DrameTec.Editor
 					// never stored.
 					if (mainComponent.isOnCallback)
 					{
-						if ((bool)mainComponent.ViewState["HTMLEditorInPage"])
+						if ((bool)mainComponent.ViewState["HTMLEditorInPage"] && mainComponent.ScriptManagerHelperAJAXPage.IsCallback)
 						{
 							initScript = false;
 						}

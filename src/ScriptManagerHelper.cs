@@ -217,6 +217,8 @@ namespace DrameTec.Editor
 
 		public void RegisterStartupScript(string key, string script, bool addScriptTags)
 		{
+			// Mono's ScriptManager sends only the first tagged block of a partial postback, parsed as XML.
+			if (sm != null && !addScriptTags) { script = Regex.Replace(script, "</?script[^>]*>", "", RegexOptions.IgnoreCase); addScriptTags = true; }
 			if (sm != null) ScriptManager.RegisterStartupScript(control, typeof(Editor), key, script, addScriptTags);
 			else control.Page.ClientScript.RegisterStartupScript(typeof(Editor), key, script, addScriptTags);
 		}

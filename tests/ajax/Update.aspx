@@ -1,0 +1,7 @@
+<%@ Page Language="C#" ValidateRequest="false" %>
+<%@ Register TagPrefix="ed" Namespace="DrameTec.Editor" Assembly="DrameTec.Editor" %>
+<script runat="server">void Sub(object s, EventArgs e) { Posted.Text = Server.HtmlEncode(ed1.Content); }</script>
+<html><head runat="server"><title>u</title></head><body><form runat="server"><asp:ScriptManager runat="server" />
+<asp:UpdatePanel ID="up" runat="server"><ContentTemplate><ed:Editor ID="ed1" runat="server" OnClickSubmit="Sub" Content="&lt;p&gt;one&lt;/p&gt;" />
+<asp:Button ID="partial" runat="server" Text="Partial" /></ContentTemplate></asp:UpdatePanel>
+<pre id="posted"><asp:Literal ID="Posted" runat="server" /></pre></form></body></html>
