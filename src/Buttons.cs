@@ -10,10 +10,13 @@ namespace DrameTec.Editor
 	/// <summary>
 	/// Toolbar buttons, built-in and user-defined; the toolbar is built from them in order.
 	/// </summary>
-	public class Buttons : CollectionBase
+	public class Buttons : TypedCollection<Button> { }
+
+	/// <summary>A list with one public Add (the template loader finds it by name) and a typed indexer.</summary>
+	public class TypedCollection<T> : CollectionBase
 	{
-		public void Add(Button button) { List.Add(button); }
-		public Button this[int index] { get { return (Button)List[index]; } }
+		public void Add(T item) { List.Add(item); }
+		public T this[int index] { get { return (T)List[index]; } }
 	}
 
 	/// <summary>
@@ -148,11 +151,7 @@ namespace DrameTec.Editor
 		public string Text { get { return _Text; } set { _Text = value; } }
 	}
 
-	public class Options : CollectionBase
-	{
-		public void Add(Option option) { List.Add(option); }
-		public Option this[int index] { get { return (Option)List[index]; } }
-	}
+	public class Options : TypedCollection<Option> { }
 
 	/// <summary>Caption of the Buttons row in the property grid.</summary>
 	public class ButtonsCollectionTypeConverter : TypeConverter

@@ -14,11 +14,7 @@ namespace DrameTec.Editor
 		public string DisplayName { get { return _DisplayName; } set { _DisplayName = value; } }
 	}
 
-	public class Dictionaries : CollectionBase
-	{
-		public void Add(Dictionary item) { List.Add(item); }
-		public Dictionary this[int index] { get { return (Dictionary)List[index]; } }
-	}
+	public class Dictionaries : TypedCollection<Dictionary> { }
 
 	/// <summary>A key combination and the client function it calls (written as is into the script).</summary>
 	public class HotKey
@@ -38,11 +34,7 @@ namespace DrameTec.Editor
 		public bool Ctrl { get { return _Ctrl; } set { _Ctrl = value; } }
 	}
 
-	public class HotKeys : CollectionBase
-	{
-		public void Add(HotKey item) { List.Add(item); }
-		public HotKey this[int index] { get { return (HotKey)List[index]; } }
-	}
+	public class HotKeys : TypedCollection<HotKey> { }
 
 	/// <summary>An entry of the FontName select: the CSS font family and its caption.</summary>
 	public class FontName
@@ -54,11 +46,7 @@ namespace DrameTec.Editor
 		public string Name { get { return _Name; } set { _Name = value; } }
 	}
 
-	public class FontNamesClassItems : CollectionBase
-	{
-		public void Add(FontName item) { List.Add(item); }
-		public FontName this[int index] { get { return (FontName)List[index]; } }
-	}
+	public class FontNamesClassItems : TypedCollection<FontName> { }
 
 	/// <summary>An entry of the FontSize select: the CSS size and its caption.</summary>
 	public class FontSize
@@ -70,11 +58,7 @@ namespace DrameTec.Editor
 		public string Name { get { return _Name; } set { _Name = value; } }
 	}
 
-	public class FontSizesClassItems : CollectionBase
-	{
-		public void Add(FontSize item) { List.Add(item); }
-		public FontSize this[int index] { get { return (FontSize)List[index]; } }
-	}
+	public class FontSizesClassItems : TypedCollection<FontSize> { }
 
 	/// <summary>A style sheet added to the editing document.</summary>
 	public class CssFile
@@ -84,11 +68,7 @@ namespace DrameTec.Editor
 		public string Path { get { return _Path; } set { _Path = value; } }
 	}
 
-	public class CssFilesClass : CollectionBase
-	{
-		public void Add(CssFile item) { List.Add(item); }
-		public CssFile this[int index] { get { return (CssFile)List[index]; } }
-	}
+	public class CssFilesClass : TypedCollection<CssFile> { }
 
 	/// <summary>
 	/// A custom context-menu item: shown for elements of TagName, it calls MainFunction; CheckFunction,
@@ -112,11 +92,7 @@ namespace DrameTec.Editor
 		public string CheckFunction { get { return _CheckFunction; } set { _CheckFunction = value; } }
 	}
 
-	public class ContextMenuCollection : CollectionBase
-	{
-		public void Add(ContextMenu item) { List.Add(item); }
-		public ContextMenu this[int index] { get { return (ContextMenu)List[index]; } }
-	}
+	public class ContextMenuCollection : TypedCollection<ContextMenu> { }
 
 	/// <summary>A built-in context-menu item to remove.</summary>
 	public class SuppressContextMenuItem
@@ -126,9 +102,5 @@ namespace DrameTec.Editor
 		public ContextMenu.possibleName Name { get { return _Name; } set { _Name = value; } }
 	}
 
-	public class SuppressContextMenuCollection : CollectionBase
-	{
-		public void Add(SuppressContextMenuItem item) { List.Add(item); }
-		public SuppressContextMenuItem this[int index] { get { return (SuppressContextMenuItem)List[index]; } }
-	}
+	public class SuppressContextMenuCollection : TypedCollection<SuppressContextMenuItem> { }
 }
