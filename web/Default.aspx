@@ -15,7 +15,7 @@
 <head><title>Editor sample</title></head>
 <body>
 <form id="form1" runat="server">
-    <ed:Editor ID="editor" runat="server" Height="400" Width="800"
+    <ed:Editor ID="editor" runat="server" Height="400" Width="800" PreviewMode="true"
         OnClickSubmit="editor_ClickSubmit" OnClickCancel="editor_ClickCancel" OnContentChanged="editor_ContentChanged"
         Content="&lt;p&gt;Hello, &lt;b&gt;world&lt;/b&gt;!&lt;/p&gt;" />
     <asp:RequiredFieldValidator ID="required" runat="server" ControlToValidate="editor" ErrorMessage="The content is required" />

@@ -2,7 +2,7 @@
 function HTMLEditor(id, prev, panelId, a, b, modules, images) {
 	var o = this, i, m = HTMLEditor._defMenu;
 	if (prev && prev._dispose) prev._dispose();
-	o.id = id; o._modules = modules || []; o._images = images || [];
+	o._modules = modules || []; o._images = images || [];
 	o._mode = 'html'; o._undo = []; o._redo = []; o.keyboardEnabled = true;
 	o.defaultTable = {}; o.main_alerts = []; o.popup_headers = []; o._ContextMenu = [];
 	for (i = 0; i < m.length; i++) o._ContextMenu.push(m[i].slice());
@@ -179,7 +179,7 @@ function oboutGetEditor(id) { return HTMLEditor._all[id] || window['obj_' + id] 
 	};
 	P._cleanWord = function (h, f) {
 		if (f) h = h.replace(/^[\s\S]*<body[^>]*>|<\/body>[\s\S]*$/gi, '');
-		return h.replace(/<!--[\s\S]*?-->|<!\[[^\]]*\]>|<(style|xml|title)[^>]*>[\s\S]*?<\/\1>|<\/?(\w+:\w+|meta|link)(\s[^>]*)?>/gi, '')
+		return h.replace(/<!--[\s\S]*?-->|<!\[[^\]]*\]>|<xml[^>]*>[\s\S]*?<\/xml>|<\/?(\w+:\w+|meta|link)(\s[^>]*)?>/gi, '')
 			.replace(/\sclass=("?)Mso[^"\s>]*\1|\slang=("?)[^"\s>]*\2/gi, '')
 			.replace(/\sstyle="([^"]*)"/gi, function (m, s) { s = s.replace(/(^|;)\s*mso-[^;]*/gi, '').replace(/^[\s;]+/, ''); return s ? ' style="' + s + '"' : ''; })
 			.replace(/<span\s*>([\s\S]*?)<\/span>/gi, '$1');
@@ -291,7 +291,7 @@ function oboutGetEditor(id) { return HTMLEditor._all[id] || window['obj_' + id] 
 		x = o._field(o.clientID); if (x) x.value = h;
 		x = o._field('content_changed_' + o.clientID); if (x) x.value = o.isActivated && o._html() != o._org ? 1 : '';
 		x = o._field(o.mainDivVisibleName); m = document.getElementById(o.mainDivId);
-		if (x && m) x.value = m.offsetWidth ? 'true' : 'false';
+		if (x && m) x.value = m.style.display != 'none';
 		if (b) {
 			if (o._causesValidation && typeof Page_ClientValidate == 'function' && !Page_ClientValidate(o._validationGroup)) return false;
 			o._post(o.content_submitted_name);
@@ -540,22 +540,22 @@ function oboutGetEditor(id) { return HTMLEditor._all[id] || window['obj_' + id] 
 // indicator); keep the last chosen ones in _foreColor/_backColor. Module texts: this._loadModule(name, cb), URLs: this._modUrl(name),
 // names as in HTMLEditor._names. Placeholders match HTMLEditor.placeHolderSel. isPopup() above answers false until replaced.
 // ==== dialogs: begin ====
-// A dialog is an overlay holding an iframe: its page is the popup entry of _modules (or <FolderScript>/<name>.aspx
-// when that is ""), its module (_<name>.html) is then run in it. The page's window gets: E (editor), A (args: el =
-// element edited or null, cb, ...), $(id), off(ids..) hides the fields' rows, en(Enabled*, {Key:id}) hides the
-// disabled ones, fill({id:v}), val(id), el(tag) (A.el after an undo step, or a new element), put(e) inserts a new
-// one, at(e,attr,v), attrs(e,[ids],set), styles(style,{id:prop},set), px(v), esc(s), selHTML(), path(url) (as seen
-// from the editor's page), color(id), browse(kind,id), bg(id,o), bgGet(style), bgSet(style,o), item(html) (a
-// pickable cell; cur = the picked one), list(url,isImage). Buttons #ok (calls onOk(); false keeps it open) and
-// #cancel are added when the page has no #cancel; init() runs when defined. Commands take an editor element
-// (context menu) or look at the selection.
+// A dialog is an overlay holding an iframe: its page is _modUrl(name), or <FolderScript>/<name>.aspx when that is ""
+// (a site's page needs only the markup, with the ids its module lists at its top); its module (_<name>.html) then runs
+// in it. The page's window gets: E (editor), A (args: el = element edited or null, cb, ...), $(id), off(ids..) hides
+// fields with their labels, en(Enabled*, {Key:id}) hides the disabled ones, fill({id:v}), val(id), el(tag) (A.el after
+// an undo step, or a new element), put(e) inserts a new one at the selection, at(e,attr,v), attrs(e,[ids],set),
+// styles(style,{id:prop},set), px(v), esc(s), selHTML(), path(url) (as seen from the editor's page), color(id),
+// browse(kind,id), bg(id,o), bgGet(style), bgSet(style,o), item(html) (a pickable cell; cur = the picked one),
+// list(url,isImage). Buttons #ok (calls onOk(); false keeps it open) and #cancel are added when the page has no
+// #cancel; init() runs when defined. Commands take an editor element (context menu) or look at the selection;
+// customPopup(url, title) opens a site page in __customPopup (it may call parent.done(html)).
 (function(P){
-var PG='__anchor __bgImage_pr __cell __color __customPopup __div __flash_pr __flashBrows __form __icons __image_pr __imageBrows __input __media_pr __mediaBrows __PastePlain __placeHolder __spec __spellCheck __table __url_link __urlBrows'.split(' ');
 P.isPopup=function(){return !!(this._pops&&this._pops.length)};
 P.closePopup=function(){var o=this._pops.pop();if(o)o.parentNode.removeChild(o);if(!this._pops.length){if(this._savedRange)this._restoreSel();this._savedRange=null;if(this.popupClosed)this.popupClosed()}};
 P._popup=function(name,mod,A){
  var s=this,d=document,o=d.createElement('div'),i,f,n=mod?2:1,
-  u=s._modules[21+PG.indexOf(name)]||d.getElementsByName('FolderScript')[0].value+'/'+name+'.aspx';
+  u=s._modUrl(name)||s._field('FolderScript').value+'/'+name+'.aspx';
  if(!s._pops)s._pops=[];if(!s._pops.length)s._saveSel();s._pops.push(o);
  o.style.cssText='position:fixed;left:0;top:0;right:0;bottom:0;z-index:10000;background:rgba(0,0,0,.2)';
  o.innerHTML='<div style="position:absolute;left:50%;top:50%;transform:translate(-50%,-50%);background:#f0f0f0;border:1px solid #666;box-shadow:2px 2px 8px #666"><div style="background:#0a246a;color:#fff;font:bold 12px sans-serif;padding:3px 6px"><b style="float:right;cursor:pointer">&times;</b><span></span></div><iframe frameborder=0 style="display:block;width:900px;height:0"></iframe></div>';
@@ -582,9 +582,9 @@ P._popup=function(name,mod,A){
   w.esc=function(t){return String(t).replace(/&/g,'&amp;').replace(/</g,'&lt;').replace(/>/g,'&gt;').replace(/"/g,'&quot;')};
   w.selHTML=function(){var r=s._savedRange,e=s.getDocument().createElement('div');if(!r||r.collapsed)return '';e.appendChild(r.cloneContents());return e.innerHTML};
   w.path=function(p){var a=d.createElement('a');a.href=p;return a.pathname+a.search};
-  w.color=function(i){s._popup('__color','_selectColor',{v:$(i).value,title:s._popupTitle('__color'),cb:function(c){$(i).value=c}})};
-  w.browse=function(k,i){s._popup('__'+k+'Brows','_'+k+'Brows',{title:s._popupTitle('__'+k+'Brows'),cb:function(u){$(i).value=u;if($(i).onchange)$(i).onchange()}})};
-  w.bg=function(i,O){O.url=w.val(i);s._popup('__bgImage_pr','_bgImageProperties',{bg:O,title:s._popupTitle('__bgImage_pr'),cb:function(){$(i).value=O.url}})};
+  w.color=function(i){s._popup('__color','_selectColor',{v:$(i).value,cb:function(c){$(i).value=c}})};
+  w.browse=function(k,i){s._popup('__'+k+'Brows','_'+k+'Brows',{cb:function(u){$(i).value=u;if($(i).onchange)$(i).onchange()}})};
+  w.bg=function(i,O){O.url=w.val(i);s._popup('__bgImage_pr','_bgImageProperties',{bg:O,cb:function(){$(i).value=O.url}})};
   w.bgGet=function(st){st=st||{};return {url:(st.backgroundImage||'').replace(/^url\(["']?|["']?\)$/g,''),repeat:st.backgroundRepeat||'',attachment:st.backgroundAttachment||'',position:st.backgroundPosition||''}};
   w.bgSet=function(st,O){st.backgroundImage=O.url?'url("'+O.url+'")':'';st.backgroundRepeat=O.repeat;st.backgroundAttachment=O.attachment;st.backgroundPosition=O.position};
   w.item=function(h){var e=D.createElement('span');e.innerHTML=h;e.style.cssText='display:inline-block;min-width:20px;min-height:16px;text-align:center;border:1px solid #ccc;margin:1px;padding:2px;cursor:pointer;background:#fff';
