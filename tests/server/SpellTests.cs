@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
-using System.Text;
 using System.Web;
-using System.Web.Hosting;
 using System.Web.UI;
 using DrameTec.SpellChecker;
 using DrameTec.SpellChecker.Dictionary;
