@@ -7,8 +7,31 @@ namespace DrameTec.SpellChecker
 	/// <summary>Checks words against a WordDictionary and suggests near words (edit distance).</summary>
 	public class Spelling
 	{
-		public WordDictionary Dictionary { get; set; }
-		public ArrayList Suggestions { get; private set; }
+		private WordDictionary _dictionary;
+		public WordDictionary Dictionary
+		{
+			get
+			{
+				return _dictionary;
+			}
+			set
+			{
+				_dictionary = value;
+			}
+		}
+
+		private ArrayList _suggestions;
+		public ArrayList Suggestions
+		{
+			get
+			{
+				return _suggestions;
+			}
+			private set
+			{
+				_suggestions = value;
+			}
+		}
 
 		public Spelling()
 		{
@@ -21,12 +44,12 @@ namespace DrameTec.SpellChecker
 		///   digits or no letters are not checked; hyphenated words pass when each part does.</summary>
 		public bool TestWord(string word)
 		{
-			string pre, post, w = Core(word, out pre, out post);
-			if (w.Length == 0 || w.IndexOfAny("0123456789".ToCharArray()) >= 0 || Known(w))
+			string pre, post, bareWord = Core(word, out pre, out post);
+			if (bareWord.Length == 0 || bareWord.IndexOfAny("0123456789".ToCharArray()) >= 0 || Known(bareWord))
 				return true;
-			if (w.IndexOf('-') < 0)
+			if (bareWord.IndexOf('-') < 0)
 				return false;
-			foreach (string part in w.Split('-'))
+			foreach (string part in bareWord.Split('-'))
 				if (!TestWord(part))
 					return false;
 			return true;
@@ -39,61 +62,61 @@ namespace DrameTec.SpellChecker
 		public void Suggest(string word, bool matchCase)
 		{
 			Suggestions = new ArrayList();
-			string pre, post, w = Core(word, out pre, out post);
-			string lw = w.ToLowerInvariant();
-			int max = w.Length < 5 ? 1 : 2;
+			string pre, post, bareWord = Core(word, out pre, out post);
+			string lowerWord = bareWord.ToLowerInvariant();
+			int max = bareWord.Length < 5 ? 1 : 2;
 			Hashtable seen = new Hashtable();
-			foreach (string f in Dictionary.Forms)
+			foreach (string form in Dictionary.Forms)
 			{
-				string s = f;
-				if (matchCase && w.Length > 1 && w == w.ToUpperInvariant())
-					s = f.ToUpperInvariant();
-				else if (matchCase && w.Length > 0 && char.IsUpper(w[0]))
-					s = char.ToUpperInvariant(f[0]) + f.Substring(1);
-				int d = Distance(lw, f.ToLowerInvariant());
-				if (d <= max && !seen.ContainsKey(s))
+				string suggestion = form;
+				if (matchCase && bareWord.Length > 1 && bareWord == bareWord.ToUpperInvariant())
+					suggestion = form.ToUpperInvariant();
+				else if (matchCase && bareWord.Length > 0 && char.IsUpper(bareWord[0]))
+					suggestion = char.ToUpperInvariant(form[0]) + form.Substring(1);
+				int distance = Distance(lowerWord, form.ToLowerInvariant());
+				if (distance <= max && !seen.ContainsKey(suggestion))
 				{
-					seen[s] = s;
-					Suggestions.Add(new Word(pre + s + post, d));
+					seen[suggestion] = suggestion;
+					Suggestions.Add(new Word(pre + suggestion + post, distance));
 				}
 			}
 			Suggestions.Sort();
 		}
 
-		bool Known(string w)
+		bool Known(string word)
 		{
-			string lo = w.ToLowerInvariant(), ti = char.ToUpperInvariant(lo[0]) + lo.Substring(1);
-			return Dictionary.Contains(w) || ((w == ti || w == w.ToUpperInvariant()) && (Dictionary.Contains(lo) || Dictionary.Contains(ti)));
+			string lower = word.ToLowerInvariant(), capitalised = char.ToUpperInvariant(lower[0]) + lower.Substring(1);
+			return Dictionary.Contains(word) || ((word == capitalised || word == word.ToUpperInvariant()) && (Dictionary.Contains(lower) || Dictionary.Contains(capitalised)));
 		}
 
 		static string Core(string word, out string pre, out string post)
 		{
-			int a = 0, b = word.Length;
-			while (a < b && !char.IsLetterOrDigit(word[a]))
-				a++;
-			while (b > a && !char.IsLetterOrDigit(word[b - 1]))
-				b--;
-			pre = word.Substring(0, a);
-			post = word.Substring(b);
-			return word.Substring(a, b - a).Replace('\u2019', '\'');
+			int start = 0, end = word.Length;
+			while (start < end && !char.IsLetterOrDigit(word[start]))
+				start++;
+			while (end > start && !char.IsLetterOrDigit(word[end - 1]))
+				end--;
+			pre = word.Substring(0, start);
+			post = word.Substring(end);
+			return word.Substring(start, end - start).Replace('\u2019', '\'');
 		}
 
 		/// <summary>Edit distance counting insertion, deletion, substitution and swap of neighbours as one.</summary>
-		static int Distance(string s, string t)
+		static int Distance(string source, string target)
 		{
-			int[,] d = new int[s.Length + 1, t.Length + 1];
-			for (int i = 0; i <= s.Length; i++)
-				d[i, 0] = i;
-			for (int j = 0; j <= t.Length; j++)
-				d[0, j] = j;
-			for (int i = 1; i <= s.Length; i++)
-				for (int j = 1; j <= t.Length; j++)
+			int[,] distances = new int[source.Length + 1, target.Length + 1];
+			for (int i = 0; i <= source.Length; i++)
+				distances[i, 0] = i;
+			for (int j = 0; j <= target.Length; j++)
+				distances[0, j] = j;
+			for (int i = 1; i <= source.Length; i++)
+				for (int j = 1; j <= target.Length; j++)
 				{
-					d[i, j] = Math.Min(Math.Min(d[i - 1, j] + 1, d[i, j - 1] + 1), d[i - 1, j - 1] + (s[i - 1] == t[j - 1] ? 0 : 1));
-					if (i > 1 && j > 1 && s[i - 1] == t[j - 2] && s[i - 2] == t[j - 1])
-						d[i, j] = Math.Min(d[i, j], d[i - 2, j - 2] + 1);
+					distances[i, j] = Math.Min(Math.Min(distances[i - 1, j] + 1, distances[i, j - 1] + 1), distances[i - 1, j - 1] + (source[i - 1] == target[j - 1] ? 0 : 1));
+					if (i > 1 && j > 1 && source[i - 1] == target[j - 2] && source[i - 2] == target[j - 1])
+						distances[i, j] = Math.Min(distances[i, j], distances[i - 2, j - 2] + 1);
 				}
-			return d[s.Length, t.Length];
+			return distances[source.Length, target.Length];
 		}
 	}
 }

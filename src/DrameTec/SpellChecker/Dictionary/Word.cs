@@ -5,8 +5,32 @@ namespace DrameTec.SpellChecker.Dictionary
 	/// <summary>A suggested word; suggestions sort by edit distance, then by text.</summary>
 	public class Word : IComparable
 	{
-		public string Text { get; set; }
-		public string Language { get; set; }
+		private string _text;
+		public string Text
+		{
+			get
+			{
+				return _text;
+			}
+			set
+			{
+				_text = value;
+			}
+		}
+
+		private string _language;
+		public string Language
+		{
+			get
+			{
+				return _language;
+			}
+			set
+			{
+				_language = value;
+			}
+		}
+
 		internal int Distance;
 
 		public Word(string text, int distance)
@@ -17,8 +41,8 @@ namespace DrameTec.SpellChecker.Dictionary
 
 		public int CompareTo(object obj)
 		{
-			Word w = (Word)obj;
-			return Distance != w.Distance ? Distance.CompareTo(w.Distance) : string.CompareOrdinal(Text, w.Text);
+			Word other = (Word)obj;
+			return Distance != other.Distance ? Distance.CompareTo(other.Distance) : string.CompareOrdinal(Text, other.Text);
 		}
 	}
 }

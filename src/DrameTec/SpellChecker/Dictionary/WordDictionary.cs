@@ -17,9 +17,44 @@ namespace DrameTec.SpellChecker.Dictionary
 		public const string UserFileName = "user.dic";
 		public const string CookieName = "ed_custom_dictionary";
 
-		public bool EnableUserFile { get; set; }
-		public string DictionaryFolder { get; set; }
-		public string DictionaryFile { get; set; }
+		private bool _enableUserFile;
+		public bool EnableUserFile
+		{
+			get
+			{
+				return _enableUserFile;
+			}
+			set
+			{
+				_enableUserFile = value;
+			}
+		}
+
+		private string _dictionaryFolder;
+		public string DictionaryFolder
+		{
+			get
+			{
+				return _dictionaryFolder;
+			}
+			set
+			{
+				_dictionaryFolder = value;
+			}
+		}
+
+		private string _dictionaryFile;
+		public string DictionaryFile
+		{
+			get
+			{
+				return _dictionaryFile;
+			}
+			set
+			{
+				_dictionaryFile = value;
+			}
+		}
 
 		Hashtable words = new Hashtable();
 		Hashtable userWords = new Hashtable();
@@ -28,25 +63,34 @@ namespace DrameTec.SpellChecker.Dictionary
 
 		string UserFile
 		{
-			get { return Path.Combine(DictionaryFolder ?? "", UserFileName); }
+			get
+			{
+				string folder = DictionaryFolder;
+				if (folder == null)
+					folder = "";
+				return Path.Combine(folder, UserFileName);
+			}
 		}
 
 		public void Initialize()
 		{
-			string[] lines = File.ReadAllLines(Path.Combine(DictionaryFolder ?? "", DictionaryFile));
+			string folder = DictionaryFolder;
+			if (folder == null)
+				folder = "";
+			string[] lines = File.ReadAllLines(Path.Combine(folder, DictionaryFile));
 			for (int i = 0; i < lines.Length; i++)
 			{
-				string[] f = lines[i].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-				if (f.Length == 0 || f[0][0] == '#')
+				string[] fields = lines[i].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				if (fields.Length == 0 || fields[0][0] == '#')
 					continue;
-				string error = f.Length > 1 ? "bad line" : null;
-				if (f[0] == "PFX" || f[0] == "SFX")
+				string error = fields.Length > 1 ? "bad line" : null;
+				if (fields[0] == "PFX" || fields[0] == "SFX")
 				{
-					error = f.Length == 5 && f[1].Length == 1 ? null : "bad affix rule";
+					error = fields.Length == 5 && fields[1].Length == 1 ? null : "bad affix rule";
 					try
 					{
 						if (error == null)
-							affixes.Add(new AffixEntry(f[0] == "PFX", f[1][0], f[2] == "0" ? "" : f[2], f[3] == "0" ? "" : f[3], f[4]));
+							affixes.Add(new AffixEntry(fields[0] == "PFX", fields[1][0], fields[2] == "0" ? "" : fields[2], fields[3] == "0" ? "" : fields[3], fields[4]));
 					}
 					catch (ArgumentException)
 					{
@@ -55,30 +99,30 @@ namespace DrameTec.SpellChecker.Dictionary
 				}
 				else
 				{
-					int s = f[0].IndexOf('/');
-					words[s < 0 ? f[0] : f[0].Substring(0, s)] = s < 0 ? "" : f[0].Substring(s + 1);
+					int slash = fields[0].IndexOf('/');
+					words[slash < 0 ? fields[0] : fields[0].Substring(0, slash)] = slash < 0 ? "" : fields[0].Substring(slash + 1);
 				}
 				if (error != null)
 					throw new FormatException(DictionaryFile + " line " + (i + 1) + ": " + error);
 			}
-			foreach (DictionaryEntry e in words)
+			foreach (DictionaryEntry entry in words)
 			{
-				string w = (string)e.Key, flags = (string)e.Value;
-				forms.Add(w);
-				foreach (char c in flags)
+				string word = (string)entry.Key, flags = (string)entry.Value;
+				forms.Add(word);
+				foreach (char flag in flags)
 				{
 					bool known = false;
-					foreach (AffixEntry a in affixes)
+					foreach (AffixEntry affix in affixes)
 					{
-						if (a.Flag != c)
+						if (affix.Flag != flag)
 							continue;
 						known = true;
-						string form = a.Apply(w);
+						string form = affix.Apply(word);
 						if (form != null)
 							forms.Add(form);
 					}
 					if (!known)
-						throw new FormatException(DictionaryFile + ": unknown affix flag '" + c + "' on '" + w + "'");
+						throw new FormatException(DictionaryFile + ": unknown affix flag '" + flag + "' on '" + word + "'");
 				}
 			}
 			if (EnableUserFile)
@@ -88,34 +132,36 @@ namespace DrameTec.SpellChecker.Dictionary
 		/// <summary>Reads the user file (a word a line), creating it when missing and create is set.</summary>
 		public void LoadUserFile(bool create)
 		{
-			Hashtable h = new Hashtable();
+			Hashtable fileWords = new Hashtable();
 			if (File.Exists(UserFile))
 			{
-				foreach (string l in File.ReadAllLines(UserFile))
-					if (l.Trim().Length > 0)
-						h[l.Trim()] = "";
+				foreach (string line in File.ReadAllLines(UserFile))
+					if (line.Trim().Length > 0)
+						fileWords[line.Trim()] = "";
 			}
 			else if (create)
 				File.WriteAllText(UserFile, "");
-			userWords = h;
+			userWords = fileWords;
 		}
 
 		/// <summary>Takes the user words from the cookie: encodeURIComponent of the words joined by "|".</summary>
 		public void LoadUserCookie(Page page)
 		{
-			Hashtable h = new Hashtable();
-			HttpCookie c = page.Request.Cookies[CookieName];
-			if (c != null && c.Value != null)
-				foreach (string w in Uri.UnescapeDataString(c.Value).Split('|'))
-					if (w.Trim().Length > 0)
-						h[w.Trim()] = "";
-			userWords = h;
+			Hashtable cookieWords = new Hashtable();
+			HttpCookie cookie = page.Request.Cookies[CookieName];
+			if (cookie != null && cookie.Value != null)
+				foreach (string userWord in Uri.UnescapeDataString(cookie.Value).Split('|'))
+					if (userWord.Trim().Length > 0)
+						cookieWords[userWord.Trim()] = "";
+			userWords = cookieWords;
 		}
 
 		/// <summary>Adds a user word, kept in the user file when EnableUserFile.</summary>
 		public void Add(string word)
 		{
-			word = (word ?? "").Trim();
+			if (word == null)
+				word = "";
+			word = word.Trim();
 			if (word.Length == 0 || word.Split((char[])null).Length > 1)
 				throw new ArgumentException("'" + word + "' is not a word");
 			if (userWords.ContainsKey(word))
@@ -130,10 +176,13 @@ namespace DrameTec.SpellChecker.Dictionary
 		{
 			if (words.ContainsKey(word) || userWords.ContainsKey(word))
 				return true;
-			foreach (AffixEntry a in affixes)
+			foreach (AffixEntry affix in affixes)
 			{
-				string b = a.Remove(word);
-				if (b != null && words[b] is string flags && flags.IndexOf(a.Flag) >= 0)
+				string baseWord = affix.Remove(word);
+				if (baseWord == null)
+					continue;
+				string flags = words[baseWord] as string;
+				if (flags != null && flags.IndexOf(affix.Flag) >= 0)
 					return true;
 			}
 			return false;
@@ -144,9 +193,9 @@ namespace DrameTec.SpellChecker.Dictionary
 		{
 			get
 			{
-				ArrayList l = new ArrayList(forms);
-				l.AddRange(userWords.Keys);
-				return l;
+				ArrayList allForms = new ArrayList(forms);
+				allForms.AddRange(userWords.Keys);
+				return allForms;
 			}
 		}
 	}
