@@ -63,21 +63,12 @@ namespace DrameTec.SpellChecker.Dictionary
 
 		string UserFile
 		{
-			get
-			{
-				string folder = DictionaryFolder;
-				if (folder == null)
-					folder = "";
-				return Path.Combine(folder, UserFileName);
-			}
+			get { return Path.Combine(DictionaryFolder == null ? "" : DictionaryFolder, UserFileName); }
 		}
 
 		public void Initialize()
 		{
-			string folder = DictionaryFolder;
-			if (folder == null)
-				folder = "";
-			string[] lines = File.ReadAllLines(Path.Combine(folder, DictionaryFile));
+			string[] lines = File.ReadAllLines(Path.Combine(DictionaryFolder == null ? "" : DictionaryFolder, DictionaryFile));
 			for (int i = 0; i < lines.Length; i++)
 			{
 				string[] fields = lines[i].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
