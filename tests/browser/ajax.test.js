@@ -39,10 +39,19 @@ describe('editor in AJAX panels', () => {
     const p = await open('Update.aspx');
     await started(p);
     await p.evaluate(() => { window.o1 = obj_ed1; obj_ed1.getDocument().body.innerHTML = '<p>two</p>'; });
+    await p.evaluate(() => { obj_ed2.getDocument().body.innerHTML = '<p>later</p>'; });
     await p.click('#partial');
     await p.waitForFunction(() => obj_ed1 != o1 && obj_ed1.isActivated);
     assert.equal(await body(p), '<p>two</p>');
+    // With AjaxCurrentContent false, ed1 (in the panel) posts its edit; ed2 (outside it) its earlier content, on a partial postback only.
+    assert.equal(await p.textContent('#outside'), '<p>earlier</p>');
+    await p.evaluate(() => { window.o1 = obj_ed1; obj_ed2.AjaxCurrentContent = true; });
+    await p.click('#partial');
+    await p.waitForFunction(() => obj_ed1 != o1 && obj_ed1.isActivated);
+    assert.equal(await p.textContent('#outside'), '<p>later</p>');
+    await p.evaluate(() => { obj_ed2.AjaxCurrentContent = false; });
     await submit(p);
+    assert.equal(await p.textContent('#outside'), '<p>later</p>');
   });
 
   it('callback panel OnCallback: the first request brings only script and styles, the callback the editor', async () => {

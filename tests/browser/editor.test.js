@@ -36,6 +36,22 @@ describe('editor client', () => {
     document.querySelectorAll('.HE_editPanel iframe').length == document.querySelectorAll('.HE_editPanel').length);
   const html = (p, id) => p.evaluate(i => document.querySelector('#' + i + '_main iframe').contentDocument.body.innerHTML, id);
   const click = (p, id, sel) => p.frameLocator('#' + id + '_main iframe').locator(sel).click();
+  // Sets the content of editor id and selects from offset `from` of the first text holding `first` to offset `to` of
+  // the last text holding `last`.
+  const select = (p, id, content, first, from, last, to) => p.evaluate(([id, content, first, from, last, to]) => {
+    const editor = window['obj_' + id], doc = editor.getDocument(), range = doc.createRange();
+    doc.body.innerHTML = content;
+    const walker = doc.createTreeWalker(doc.body, NodeFilter.SHOW_TEXT);
+    let node, start, end;
+    while ((node = walker.nextNode())) {
+      if (!start && node.data.includes(first)) start = node;
+      if (node.data.includes(last)) end = node;
+    }
+    range.setStart(start, from);
+    range.setEnd(end, to);
+    editor.focusEditor();
+    editor._select(range);
+  }, [id, content, first, from, last, to]);
 
   it('starts, takes typing and commands, and posts the edited HTML', async () => {
     const p = await open('Default.aspx');
@@ -51,6 +67,11 @@ describe('editor client', () => {
     await p.click('img[title="Undo (Ctrl-z)"]');
     const edited = await html(p, 'editor');
     assert.match(edited, /<b><font color="#ff0000">new<\/font><\/b>/);
+    await click(p, 'editor', 'li');
+    await p.keyboard.press('Control+z');
+    assert.notEqual(await html(p, 'editor'), edited);
+    await p.keyboard.press('Control+y');
+    assert.equal(await html(p, 'editor'), edited);
     await Promise.all([p.waitForNavigation(), p.click('text=SUBMIT')]);
     assert.equal(await p.textContent('h3'), 'ClickSubmit');
     assert.equal(await p.textContent('#posted'), edited);
@@ -83,9 +104,37 @@ describe('editor client', () => {
     assert.equal(await html(p, 'e1'), '<p class="qf_red">a <b>bold</b></p>');
     await p.waitForTimeout(150);
     assert.equal(await p.textContent('#e1_qf .ST_current'), 'Red text');
+    await select(p, 'e1', '<p>one x</p><p>two y</p>', 'one', 4, 'two', 3);
+    await p.click('#e1_qf label.qf_red');
+    assert.equal(await html(p, 'e1'), '<p>one <span class="qf_red">x</span></p><p><span class="qf_red">two</span> y</p>');
+    await select(p, 'e1', '<p>aa <b>bb</b> cc</p>', 'aa', 0, 'bb', 2);
+    await p.click('#e1_qf label.qf_red');
+    assert.equal(await html(p, 'e1'), '<p><span class="qf_red">aa <b>bb</b></span> cc</p>');
     await p.keyboard.press('Control+k');
     await p.click('img[title="Mine"]');
     assert.deepEqual(await p.evaluate(() => calls), ['hot e1', 'btn e1']);
+    assert.deepEqual(errors, []);
+  });
+
+  it('applies direction, paragraph, clear styles, not-editable and case to each block of a selection', async () => {
+    const p = await open('T.aspx');
+    const run = async (title, content, first, from, last, to) => {
+      await select(p, 'e1', content, first, from, last, to);
+      await p.click(`#e1_top img[title="${title}"]`);
+      await p.waitForTimeout(100);
+      return html(p, 'e1');
+    };
+    await select(p, 'e1', '<p>d1</p><p>d2</p>', 'd1', 0, 'd1', 0);
+    await p.keyboard.press('Control+a');
+    await p.click('#e1_top img[title="Direction right to left"]');
+    assert.equal(await html(p, 'e1'), '<p dir="rtl">d1</p><p dir="rtl">d2</p>');
+    assert.equal(await run('Make paragraph', '<h1>first head</h1><h2>second head</h2>', 'first', 0, 'second', 11), '<p>first head</p><p>second head</p>');
+    assert.equal(await run('Remove Format', '<p style="color: red;">aa <b>bb</b></p><p class="qf_note">cc <i>dd</i></p>', 'bb', 0, 'cc', 2),
+      '<p><span style="color: red;">aa </span>bb</p><p>cc<span class="qf_note"> <i>dd</i></span></p>');
+    assert.equal(await run('Mark selection as not editable', '<p>one x</p><p>two y</p>', 'one', 4, 'two', 3),
+      '<p>one <span contenteditable="false">x</span></p><p><span contenteditable="false">two</span> y</p>');
+    assert.equal(await run('Convert to upper case', '<p>straße und x</p>', 'stra', 0, 'und', 10), '<p>STRASSE UND x</p>');
+    assert.equal(await p.evaluate(() => obj_e1.getDocument().getSelection().toString()), 'STRASSE UND');
     assert.deepEqual(errors, []);
   });
 
@@ -103,9 +152,11 @@ describe('editor client', () => {
     await click(p, 'e1', 'p'); await p.keyboard.press('End');
     await p.evaluate(() => {
       const t = new DataTransfer();
-      t.setData('text/html', '<html><body><!--StartFragment--><span class=MsoNormal style="mso-bidi:x;color:red" lang=EN>W<o:p></o:p></span><!--EndFragment--></body></html>');
+      t.setData('text/html', '<html><body><!--StartFragment--><span class=MsoNormal style="mso-bidi:x;color:red" lang=EN>W<o:p></o:p></span>' +
+        "<span class='MsoNormal' style='mso-x:1;font-family:\"Arial\"' lang='EN'>Z</span><!--EndFragment--></body></html>");
       obj_e1.getDocument().body.dispatchEvent(new ClipboardEvent('paste', { clipboardData: t, bubbles: true, cancelable: true }));
     });
-    assert.equal(await html(p, 'e1'), '<p>a <b>bold</b><span style="color: red;">W</span></p>');
+    assert.equal(await html(p, 'e1'), '<p>a <b>bold</b><span style="color: red;">W</span><span style="font-family: Arial;">Z</span></p>');
+    assert.equal(await p.evaluate(() => obj_e1._cleanWord("<p style='mso-x:1;font-family:\"Arial\"'>Z</p>")), '<p style=\'font-family:"Arial"\'>Z</p>');
   });
 });

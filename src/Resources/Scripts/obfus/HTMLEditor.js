@@ -1,538 +1,1436 @@
 /* HTML editor client: one HTMLEditor per editor on the page, created and started by the script the server writes. */
-function HTMLEditor(id, prev, panelId, a, b, modules, images) {
-	var o = this, i, m = HTMLEditor._defMenu;
-	if (prev && prev._dispose) prev._dispose();
-	o._modules = modules || []; o._images = images || [];
-	o._mode = 'html'; o._undo = []; o._redo = []; o.keyboardEnabled = true;
-	o.defaultTable = {}; o.main_alerts = []; o.popup_headers = []; o._ContextMenu = [];
-	for (i = 0; i < m.length; i++) o._ContextMenu.push(m[i].slice());
-	o.scriptVersion = document.execCommand && 'designMode' in document ? o._modules[0] : 'notsupported';
-	o._textArea = document.getElementById(panelId);
-	if (o._textArea && o.scriptVersion != 'notsupported') { HTMLEditor._CUROBJ_ = o; HTMLEditor._all[id] = o; }
+function HTMLEditor(id, previousEditor, panelId, a, b, modules, images) {
+	var defaultMenu = HTMLEditor._defMenu;
+	var i;
+	if (previousEditor && previousEditor._dispose) previousEditor._dispose();
+	this._modules = modules || [];
+	this._images = images || [];
+	this._mode = 'html';
+	this._undo = [];
+	this._redo = [];
+	this.keyboardEnabled = true;
+	this.defaultTable = {};
+	this.main_alerts = [];
+	this.popup_headers = [];
+	this._ContextMenu = [];
+	for (i = 0; i < defaultMenu.length; i++) {
+		this._ContextMenu.push(defaultMenu[i].slice());
+	}
+	this.scriptVersion = document.execCommand && 'designMode' in document ? this._modules[0] : 'notsupported';
+	this._textArea = document.getElementById(panelId);
+	if (this._textArea && this.scriptVersion != 'notsupported') {
+		HTMLEditor._CUROBJ_ = this;
+		HTMLEditor._all[id] = this;
+	}
 }
 HTMLEditor._CUROBJ_ = null;
 HTMLEditor._all = {};
-HTMLEditor._mc = {};
+HTMLEditor._moduleCache = {};
 HTMLEditor.is_Safari = /safari/i.test(navigator.userAgent) && !/chrom/i.test(navigator.userAgent);
 HTMLEditor.placeHolderSel = '.ed_placeholder';
 HTMLEditor._names = ('_tableProperties _cellProperties _imageProperties _flashProperties _mediaProperties _bgImageProperties _mozPastePlain ' +
 	'_selectColor _clearStyles _urlProperties _insertIcon _insertAnchor _insertPlaceHolder _insertSpec _imageBrows _flashBrows _mediaBrows ' +
 	'_urlBrows _spellCheck _customPopup __anchor __bgImage_pr __cell __color __customPopup __div __flash_pr __flashBrows __form __icons ' +
 	'__image_pr __imageBrows __input __media_pr __mediaBrows __PastePlain __placeHolder __spec __spellCheck __table __url_link __urlBrows').split(' ');
-HTMLEditor._stopEvent = function (e) {
-	e = e || window.event;
-	if (e) { if (e.preventDefault) { e.preventDefault(); e.stopPropagation(); } else { e.cancelBubble = true; e.returnValue = false; } }
+HTMLEditor._stopEvent = function (event) {
+	event = event || window.event;
+	if (event) {
+		if (event.preventDefault) {
+			event.preventDefault();
+			event.stopPropagation();
+		} else {
+			event.cancelBubble = true;
+			event.returnValue = false;
+		}
+	}
 	return false;
 };
-HTMLEditor.getSelParent = function (o) { return o.getRange() ? o.getSelectedElement() : o.getDocument().body; };
+HTMLEditor.getSelParent = function (editor) {
+	return editor.getRange() ? editor.getSelectedElement() : editor.getDocument().body;
+};
+// Context-menu entries: [TAG or '*', fn(editor, element), title, separatorBefore, enabled, check(editor, element) or null, builtIn, name].
+// Each editor copies this list; _context_menu_loc sets the titles by name.
 HTMLEditor._defMenu = [];
-'cut copy paste'.replace(/\w+/g, function (n) { HTMLEditor._defMenu.push(['*', function (o) { o[n](); }, n, false, true, null, true, n]); });
 // The start script checks that this getter exists; it returns the client object of a server id.
-function oboutGetEditor(id) { return HTMLEditor._all[id] || window['obj_' + id] || null; }
+function oboutGetEditor(id) {
+	return HTMLEditor._all[id] || window['obj_' + id] || null;
+}
 
-(function (P) {
-	var E = HTMLEditor._stopEvent, k,
-		T = { bold: 'bold', italic: 'italic', underline: 'underline', strikeThrough: 'strikeThrough', subScript: 'subscript', superScript: 'superscript' },
-		M = { paragraph: ['formatBlock', '<p>'], justifyLeft: 0, justifyCenter: 0, justifyRight: 0, justifyFull: 0,
-			decreaseIndent: ['outdent'], increaseIndent: ['indent'], insertHR: ['insertHorizontalRule'], selectAll: 0 },
-		F = ['bold', 'italic', 'underline', 'strikeThrough', 'subscript', 'superscript'];
-	function enc(h) { return h.replace(/&/g, '&amp;').replace(/"/g, '&quot;').replace(/</g, '&lt;').replace(/>/g, '&gt;'); }
-	function unwrap(e) { var p = e.parentNode; while (e.firstChild) p.insertBefore(e.firstChild, e); p.removeChild(e); }
-	function bsrc(e, a) { if (e.getAttribute('active_src')) e.src = e.getAttribute(a ? 'active_src' : 'passive_src'); else e.style.opacity = a ? 0.7 : ''; }
-	function cmd(n, c, v) { P[n] = function () { this._exec(c, v); }; }
-	function st(n, c) { P[n + 'State'] = function () { try { return this._mode == 'html' && this.getDocument().queryCommandState(c); } catch (e) { return false; } }; }
-	function flag(n, f) { P[n] = function () { this[f] = !this[f]; this._styles(); this._upd(); }; P[n + 'State'] = function () { return !!this[f]; }; }
-	for (k in T) { cmd(k, T[k]); st(k, T[k]); }
-	for (k in M) cmd(k, M[k] ? M[k][0] : k, M[k] && M[k][1]);
-	flag('anchorsOn', 'showAnchors'); flag('placeHoldersOn', 'showPlaceHolders');
+(function () {
+	var stopEvent = HTMLEditor._stopEvent;
+	var toggleCommands = {
+		bold: 'bold',
+		italic: 'italic',
+		underline: 'underline',
+		strikeThrough: 'strikeThrough',
+		subScript: 'subscript',
+		superScript: 'superscript'
+	};
+	var methodCommands = {
+		justifyLeft: ['justifyLeft'],
+		justifyCenter: ['justifyCenter'],
+		justifyRight: ['justifyRight'],
+		justifyFull: ['justifyFull'],
+		decreaseIndent: ['outdent'],
+		increaseIndent: ['indent'],
+		insertHR: ['insertHorizontalRule'],
+		selectAll: ['selectAll']
+	};
+	var formatCommands = ['bold', 'italic', 'underline', 'strikeThrough', 'subscript', 'superscript'];
+	var clipboardCommands = ['cut', 'copy', 'paste'];
+	var name, i;
 
-	P.getDocument = function () { try { return this._iframe.contentWindow.document; } catch (e) { return null; } };
-	P.getRange = function () { var d = this.getDocument(), s = d && d.getSelection(); return s && s.rangeCount ? s.getRangeAt(0) : null; };
-	P.getSelectedElement = function () {
-		var r = this.getRange(), n, c;
-		if (!r) return null;
-		n = r.startContainer; c = n.childNodes && n.childNodes[r.startOffset];
-		if (n == r.endContainer && c && c.nodeType == 1 && r.endOffset - r.startOffset == 1) return c;
-		n = r.commonAncestorContainer; return n.nodeType == 1 ? n : n.parentNode;
+	function encodeContent(html) {
+		return html.replace(/&/g, '&amp;').replace(/"/g, '&quot;').replace(/</g, '&lt;').replace(/>/g, '&gt;');
+	}
+
+	function unwrap(element) {
+		var parent = element.parentNode;
+		while (element.firstChild) {
+			parent.insertBefore(element.firstChild, element);
+		}
+		parent.removeChild(element);
+	}
+
+	function nodeLength(node) {
+		return node.nodeType == 3 ? node.length : node.childNodes.length;
+	}
+
+	// Moves each end of the range that stands at the start or the end of an element up to that element's side, so
+	// that extracting the range leaves no empty copy of the element behind; block stops it.
+	function raiseBoundaries(range, block) {
+		var node;
+		while ((node = range.startContainer) != block && (range.startOffset == 0 || range.startOffset == nodeLength(node))) {
+			if (range.startOffset == 0) range.setStartBefore(node);
+			else range.setStartAfter(node);
+		}
+		while ((node = range.endContainer) != block && (range.endOffset == 0 || range.endOffset == nodeLength(node))) {
+			if (range.endOffset == 0) range.setEndBefore(node);
+			else range.setEndAfter(node);
+		}
+	}
+
+	function showButtonState(button, active) {
+		if (button.getAttribute('active_src')) button.src = button.getAttribute(active ? 'active_src' : 'passive_src');
+		else button.style.opacity = active ? 0.7 : '';
+	}
+
+	function defineCommand(name, command, value) {
+		HTMLEditor.prototype[name] = function () {
+			this._exec(command, value);
+		};
+	}
+
+	function defineCommandState(name, command) {
+		HTMLEditor.prototype[name + 'State'] = function () {
+			try {
+				return this._mode == 'html' && this.getDocument().queryCommandState(command);
+			} catch (e) {
+				return false;
+			}
+		};
+	}
+
+	function defineFlag(name, flag) {
+		HTMLEditor.prototype[name] = function () {
+			this[flag] = !this[flag];
+			this._styles();
+			this._upd();
+		};
+		HTMLEditor.prototype[name + 'State'] = function () {
+			return !!this[flag];
+		};
+	}
+
+	function clipboardMenuItem(command) {
+		return ['*', function (editor) {
+			editor[command]();
+		}, command, false, true, null, true, command];
+	}
+
+	for (name in toggleCommands) {
+		defineCommand(name, toggleCommands[name]);
+		defineCommandState(name, toggleCommands[name]);
+	}
+	for (name in methodCommands) {
+		defineCommand(name, methodCommands[name][0], methodCommands[name][1]);
+	}
+	defineFlag('anchorsOn', 'showAnchors');
+	defineFlag('placeHoldersOn', 'showPlaceHolders');
+	for (i = 0; i < clipboardCommands.length; i++) {
+		HTMLEditor._defMenu.push(clipboardMenuItem(clipboardCommands[i]));
+	}
+
+	HTMLEditor.prototype.getDocument = function () {
+		try {
+			return this._iframe.contentWindow.document;
+		} catch (e) {
+			return null;
+		}
 	};
-	P._saveSel = function () { var r = this.getRange(); this._savedRange = r ? r.cloneRange() : null; };
-	P._restoreSel = function () { var r = this._savedRange, s; this.focusEditor(); if (r) { s = this.getDocument().getSelection(); s.removeAllRanges(); s.addRange(r); } };
-	P._select = function (r) { var s = this.getDocument().getSelection(); s.removeAllRanges(); s.addRange(r); };
-	P._caret = function (b) { var d = this.getDocument(), r = d.createRange(); r.selectNodeContents(d.body); r.collapse(!!b); this._select(r); };
-	P.insertHTML = function (h) {
-		if (this._savedRange) this._restoreSel(); else this.focusEditor();
-		this._savedRange = null; this._undoSave(); this.getDocument().execCommand('insertHTML', false, h); this._upd();
+
+	HTMLEditor.prototype.getRange = function () {
+		var doc = this.getDocument();
+		var selection = doc && doc.getSelection();
+		return selection && selection.rangeCount ? selection.getRangeAt(0) : null;
 	};
-	P._undoSave = function () {
-		var d = this.getDocument(), u = this._undo, h;
-		if (!d || !d.body) return;
-		h = d.body.innerHTML; if (u[u.length - 1] != h) u.push(h);
-		if (u.length > 50) u.shift();
+
+	HTMLEditor.prototype.getSelectedElement = function () {
+		var range = this.getRange();
+		var node, child;
+		if (!range) return null;
+		node = range.startContainer;
+		child = node.childNodes && node.childNodes[range.startOffset];
+		if (node == range.endContainer && child && child.nodeType == 1 && range.endOffset - range.startOffset == 1) return child;
+		node = range.commonAncestorContainer;
+		return node.nodeType == 1 ? node : node.parentNode;
+	};
+
+	HTMLEditor.prototype._saveSel = function () {
+		var range = this.getRange();
+		this._savedRange = range ? range.cloneRange() : null;
+	};
+
+	HTMLEditor.prototype._restoreSel = function () {
+		var range = this._savedRange;
+		var selection;
+		this.focusEditor();
+		if (range) {
+			selection = this.getDocument().getSelection();
+			selection.removeAllRanges();
+			selection.addRange(range);
+		}
+	};
+
+	HTMLEditor.prototype._select = function (range) {
+		var selection = this.getDocument().getSelection();
+		selection.removeAllRanges();
+		selection.addRange(range);
+	};
+
+	HTMLEditor.prototype._caret = function (toStart) {
+		var doc = this.getDocument();
+		var range = doc.createRange();
+		range.selectNodeContents(doc.body);
+		range.collapse(!!toStart);
+		this._select(range);
+	};
+
+	HTMLEditor.prototype.insertHTML = function (html) {
+		if (this._savedRange) this._restoreSel();
+		else this.focusEditor();
+		this._savedRange = null;
+		this._undoSave();
+		this.getDocument().execCommand('insertHTML', false, html);
+		this._upd();
+	};
+
+	HTMLEditor.prototype._undoSave = function () {
+		var doc = this.getDocument();
+		var undoList = this._undo;
+		var html;
+		if (!doc || !doc.body) return;
+		html = doc.body.innerHTML;
+		if (undoList[undoList.length - 1] != html) undoList.push(html);
+		if (undoList.length > 50) undoList.shift();
 		this._redo = [];
 	};
-	P._ur = function (a, b) {
-		var d = this.getDocument(), h;
-		if (this._mode != 'html') return;
-		h = d.body.innerHTML;
-		while (a.length && a[a.length - 1] == h) a.pop();
-		if (!a.length) return;
-		b.push(h); d.body.innerHTML = a.pop(); this._caret(); this._upd();
-	};
-	P.undo = function () { this._ur(this._undo, this._redo); };
-	P.redo = function () { this._ur(this._redo, this._undo); };
-	P._exec = function (c, v) {
-		var r, d = this.getDocument();
-		if (this._mode != 'html') return false;
-		this.focusEditor(); this._undoSave();
-		try { r = v == null ? d.execCommand(c) : d.execCommand(c, false, v); } catch (e) {}
-		this._upd(); return r;
-	};
-	P._find = function (a, n, k) { for (var i = 0; a && i < a.length; i++) if (a[i].name == n) return a[i][k]; return n; };
-	P._alertText = function (n) { return this._find(this.main_alerts, n, 'message'); };
-	P._popupTitle = function (n, e) { return this._find(this.popup_headers, n, e ? 'message' : 'title'); };
-	P._alert = function (n) { alert(this._alertText(n)); };
-	P._modUrl = function (n) { return this._modules[HTMLEditor._names.indexOf(n) + 1]; };
-	P._loadModule = function (n, cb) {
-		var c = HTMLEditor._mc, x;
-		if (c[n] != null) return cb(c[n]);
-		x = new XMLHttpRequest(); x.open('GET', this._modUrl(n), true);
-		x.onreadystatechange = function () { if (x.readyState == 4) { if (x.status == 200) c[n] = x.responseText; cb(x.status == 200 ? x.responseText : ''); } };
-		x.send(null);
-	};
-	P._field = function (n) { return document.getElementsByName(n)[0]; };
-	P._form = function () { return this._textArea.form || document.forms[0]; };
-	P.isPopup = function () { return false; };
-	P._stopEvent = function (e) { return E(e); };
-	P._butOver = P._butDown = function (e) { bsrc(e, 1); };
-	P._butOut = P._butUp = function (e) { bsrc(e, e.getAttribute('but_status') == '_a'); };
-	P._butState = function (id, f) { var e = document.getElementById(id), a = !!f.call(this); if (e) { e.setAttribute('but_status', a ? '_a' : '_n'); bsrc(e, a); } };
 
-	// start
-	P.openWait = function () {
-		var o = this, w, p = o._textArea && o._textArea.parentNode;
-		if (!p || o._wait || !(o._AjaxWait || o._pleaseWait)) return;
-		w = o._wait = document.createElement('div');
-		w.style.cssText = 'position:absolute;left:0;top:0;right:0;bottom:0;z-index:9999;background:#fff;opacity:.85;text-align:center;padding-top:40px;font:12px tahoma,arial';
-		w.innerHTML = (o._AjaxWait ? '<img src="' + o._images[6] + '" alt=""> ' : '') + (o._pleaseWait ? o._alertText('pleaseWait') : '');
-		p.style.position = 'relative'; p.appendChild(w);
+	HTMLEditor.prototype._undoRedo = function (fromList, toList) {
+		var doc = this.getDocument();
+		var html;
+		if (this._mode != 'html') return;
+		html = doc.body.innerHTML;
+		while (fromList.length && fromList[fromList.length - 1] == html) {
+			fromList.pop();
+		}
+		if (!fromList.length) return;
+		toList.push(html);
+		doc.body.innerHTML = fromList.pop();
+		this._caret();
+		this._upd();
 	};
-	P._closeWait = function () { var w = this._wait; if (w && w.parentNode) w.parentNode.removeChild(w); this._wait = null; };
-	P._prepareHTML = function (f) { return f ? f.value.replace(/\\\\n|\\n/g, function (m) { return m.length > 2 ? '\\n' : '\n'; }) : ''; };
-	P.activate = function () {
-		var o = this, t = o._textArea, f, d, x;
+
+	HTMLEditor.prototype.undo = function () {
+		this._undoRedo(this._undo, this._redo);
+	};
+
+	HTMLEditor.prototype.redo = function () {
+		this._undoRedo(this._redo, this._undo);
+	};
+
+	HTMLEditor.prototype._exec = function (command, value) {
+		var doc = this.getDocument();
+		var result;
+		if (this._mode != 'html') return false;
+		this.focusEditor();
+		this._undoSave();
 		try {
-			if (o._disposed || !t) return;
-			f = o._iframe = document.createElement('iframe');
-			f.frameBorder = 0; f.style.height = t.style.height;
-			if (o.ignoreTab) f.tabIndex = t.tabIndex = -1; else if (o._TabIndex > 0) f.tabIndex = t.tabIndex = o._TabIndex;
-			t.parentNode.insertBefore(f, t); t.style.display = 'none'; t.style.visibility = '';
-			d = f.contentWindow.document; d.open(); d.write('<!DOCTYPE html><html><head></head><body></body></html>'); d.close();
-			o._setBody(o.InitialCleanUp ? o._cleanWord(t.value) : t.value);
-			if (o.rtlSet) d.body.dir = 'rtl';
-			o._design();
-			try { d.execCommand('defaultParagraphSeparator', false, 'p'); d.execCommand('styleWithCSS', false, false); } catch (e) {}
-			o._events(d, f.contentWindow);
-			o._org = o._last = o._html();
-			x = o._field(o.clientID); if (x) x.value = enc(o._org);
-			o.isActivated = true;
-			if (o._ModeHTML || o._PreviewOnInit) o.chMode(o._ModeHTML ? 'text' : 'preview');
-			else if (o._autoFocus) { x = [window.pageXOffset, window.pageYOffset]; o.focusEditor(); o._caret(o._StartEnd); if (!o.scrollIntoView) window.scrollTo(x[0], x[1]); }
-			if (o.scrollIntoView) document.getElementById(o.mainDivId).scrollIntoView();
-			o._upd();
-		} finally { o._closeWait(); HTMLEditor._CUROBJ_ = null; }
+			result = value == null ? doc.execCommand(command) : doc.execCommand(command, false, value);
+		} catch (e) {
+		}
+		this._upd();
+		return result;
 	};
-	P._events = function (d, w) {
-		var o = this, t = o._textArea;
-		function on(x, n, f) { x.addEventListener(n, f, false); }
-		function up() { o._upd(); }
-		function key(e) { o._key(e); }
-		function no(n) { return function (e) { if (o[n]) E(e); }; }
-		function foc() { o._wasFocused = true; }
-		on(d, 'keydown', key); on(t, 'keydown', key);
-		'keyup mouseup input selectionchange'.replace(/\w+/g, function (n) { on(d, n, up); });
-		on(d, 'mousedown', function () { o._hideMenu(); foc(); });
-		on(document, 'mousedown', function () { o._hideMenu(); });
-		on(w, 'focus', foc); on(t, 'focus', foc);
-		on(d, 'contextmenu', function (e) { if (o._showMenu(e.target, e.clientX, e.clientY)) E(e); });
-		on(d, 'paste', function (e) { o._paste(e); }); on(t, 'paste', no('_NoPaste'));
-		'drop dragover'.replace(/\w+/g, function (n) { on(d, n, no('_NoDrop')); on(t, n, no('_NoDrop')); });
+
+	HTMLEditor.prototype._find = function (list, name, key) {
+		for (var i = 0; list && i < list.length; i++) {
+			if (list[i].name == name) return list[i][key];
+		}
+		return name;
 	};
-	P._key = function (e) {
-		var o = this, h = o._hotkeys, c = (e.key || '').toLowerCase(), i, z;
-		for (i = 0; h && i < h.length; i++)
-			if ((h[i][1] == null ? !/^(control|shift|alt|meta)$/.test(c) : h[i][1] == c) && !h[i][2] == !e.altKey && !h[i][3] == !e.shiftKey && !h[i][4] == !e.ctrlKey) {
-				E(e); h[i][0](o, e); return;
+
+	HTMLEditor.prototype._alertText = function (name) {
+		return this._find(this.main_alerts, name, 'message');
+	};
+
+	HTMLEditor.prototype._popupTitle = function (name, edit) {
+		return this._find(this.popup_headers, name, edit ? 'message' : 'title');
+	};
+
+	HTMLEditor.prototype._alert = function (name) {
+		alert(this._alertText(name));
+	};
+
+	HTMLEditor.prototype._modUrl = function (name) {
+		return this._modules[HTMLEditor._names.indexOf(name) + 1];
+	};
+
+	HTMLEditor.prototype._loadModule = function (name, callback) {
+		var cache = HTMLEditor._moduleCache;
+		var request;
+		if (cache[name] != null) return callback(cache[name]);
+		request = new XMLHttpRequest();
+		request.open('GET', this._modUrl(name), true);
+		request.onreadystatechange = function () {
+			if (request.readyState != 4) return;
+			if (request.status == 200) cache[name] = request.responseText;
+			callback(request.status == 200 ? request.responseText : '');
+		};
+		request.send(null);
+	};
+
+	HTMLEditor.prototype._field = function (name) {
+		return document.getElementsByName(name)[0];
+	};
+
+	HTMLEditor.prototype._form = function () {
+		return this._textArea.form || document.forms[0];
+	};
+
+	HTMLEditor.prototype._stopEvent = function (event) {
+		return stopEvent(event);
+	};
+
+	HTMLEditor.prototype._butOver = HTMLEditor.prototype._butDown = function (button) {
+		showButtonState(button, true);
+	};
+
+	HTMLEditor.prototype._butOut = HTMLEditor.prototype._butUp = function (button) {
+		showButtonState(button, button.getAttribute('but_status') == '_a');
+	};
+
+	HTMLEditor.prototype._butState = function (buttonId, stateFunction) {
+		var button = document.getElementById(buttonId);
+		var active = !!stateFunction.call(this);
+		if (button) {
+			button.setAttribute('but_status', active ? '_a' : '_n');
+			showButtonState(button, active);
+		}
+	};
+
+	HTMLEditor.prototype.openWait = function () {
+		var editor = this;
+		var panel = editor._textArea && editor._textArea.parentNode;
+		var wait;
+		if (!panel || editor._wait || !(editor._AjaxWait || editor._pleaseWait)) return;
+		wait = editor._wait = document.createElement('div');
+		wait.style.cssText = 'position:absolute;left:0;top:0;right:0;bottom:0;z-index:9999;background:#fff;opacity:.85;text-align:center;padding-top:40px;font:12px tahoma,arial';
+		wait.innerHTML = (editor._AjaxWait ? '<img src="' + editor._images[6] + '" alt=""> ' : '') + (editor._pleaseWait ? editor._alertText('pleaseWait') : '');
+		panel.style.position = 'relative';
+		panel.appendChild(wait);
+	};
+
+	HTMLEditor.prototype._closeWait = function () {
+		var wait = this._wait;
+		if (wait && wait.parentNode) wait.parentNode.removeChild(wait);
+		this._wait = null;
+	};
+
+	HTMLEditor.prototype._prepareHTML = function (orgField) {
+		if (!orgField) return '';
+		return orgField.value.replace(/\\\\n|\\n/g, function (escape) {
+			return escape.length > 2 ? '\\n' : '\n';
+		});
+	};
+
+	HTMLEditor.prototype.activate = function () {
+		var editor = this;
+		var textArea = editor._textArea;
+		var frame, doc, field, scroll;
+		try {
+			if (editor._disposed || !textArea) return;
+			frame = editor._iframe = document.createElement('iframe');
+			frame.frameBorder = 0;
+			frame.style.height = textArea.style.height;
+			if (editor.ignoreTab) frame.tabIndex = textArea.tabIndex = -1;
+			else if (editor._TabIndex > 0) frame.tabIndex = textArea.tabIndex = editor._TabIndex;
+			textArea.parentNode.insertBefore(frame, textArea);
+			textArea.style.display = 'none';
+			textArea.style.visibility = '';
+			doc = frame.contentWindow.document;
+			doc.open();
+			doc.write('<!DOCTYPE html><html><head></head><body></body></html>');
+			doc.close();
+			editor._setBody(editor.InitialCleanUp ? editor._cleanWord(textArea.value) : textArea.value);
+			if (editor.rtlSet) doc.body.dir = 'rtl';
+			editor._design();
+			try {
+				doc.execCommand('defaultParagraphSeparator', false, 'p');
+				doc.execCommand('styleWithCSS', false, false);
+			} catch (e) {
 			}
-		if (!o.keyboardEnabled) return E(e);
-		if (o._mode != 'html' || e.target == o._textArea) return;
-		z = e.ctrlKey || e.metaKey;
-		if (e.keyCode == 9) { E(e); if (!o.suppressTab) o.insertHTML('&nbsp;&nbsp;&nbsp; '); }
-		else if (z && (c == 'z' || c == 'y')) { E(e); o[c == 'y' || e.shiftKey ? 'redo' : 'undo'](); }
-		else { if (z || e.keyCode == 13 || new Date() - (o._kt || 0) > 1000) o._undoSave(); o._kt = new Date(); }
+			editor._events(doc, frame.contentWindow);
+			editor._org = editor._last = editor._html();
+			field = editor._field(editor.clientID);
+			if (field) field.value = encodeContent(editor._org);
+			editor.isActivated = true;
+			if (editor._ModeHTML || editor._PreviewOnInit) {
+				editor.chMode(editor._ModeHTML ? 'text' : 'preview');
+			} else if (editor._autoFocus) {
+				scroll = [window.pageXOffset, window.pageYOffset];
+				editor.focusEditor();
+				editor._caret(editor._StartEnd);
+				if (!editor.scrollIntoView) window.scrollTo(scroll[0], scroll[1]);
+			}
+			if (editor.scrollIntoView) document.getElementById(editor.mainDivId).scrollIntoView();
+			editor._upd();
+		} finally {
+			editor._closeWait();
+			HTMLEditor._CUROBJ_ = null;
+		}
 	};
-	P._paste = function (e) {
-		var o = this, h = e.clipboardData && e.clipboardData.getData('text/html');
-		if (o._NoPaste) return E(e);
-		if (h && (o._wordPaste || /urn:schemas-microsoft-com|mso-|class="?Mso/i.test(h))) { E(e); o.insertHTML(o._cleanWord(h, 1)); }
-		else o._undoSave();
-		o._wordPaste = false;
+
+	HTMLEditor.prototype._events = function (doc, frameWindow) {
+		var editor = this;
+		var textArea = editor._textArea;
+		var updateEvents = ['keyup', 'mouseup', 'input', 'selectionchange'];
+		var dropEvents = ['drop', 'dragover'];
+		var i;
+		function listen(target, eventName, handler) {
+			target.addEventListener(eventName, handler, false);
+		}
+		function update() {
+			editor._upd();
+		}
+		function key(event) {
+			editor._key(event);
+		}
+		function stopWhen(flag) {
+			return function (event) {
+				if (editor[flag]) stopEvent(event);
+			};
+		}
+		function focused() {
+			editor._wasFocused = true;
+		}
+		listen(doc, 'keydown', key);
+		listen(textArea, 'keydown', key);
+		for (i = 0; i < updateEvents.length; i++) {
+			listen(doc, updateEvents[i], update);
+		}
+		listen(doc, 'mousedown', function () {
+			editor._hideMenu();
+			focused();
+		});
+		listen(document, 'mousedown', function () {
+			editor._hideMenu();
+		});
+		listen(frameWindow, 'focus', focused);
+		listen(textArea, 'focus', focused);
+		listen(doc, 'contextmenu', function (event) {
+			if (editor._showMenu(event.target, event.clientX, event.clientY)) stopEvent(event);
+		});
+		listen(doc, 'paste', function (event) {
+			editor._paste(event);
+		});
+		listen(textArea, 'paste', stopWhen('_NoPaste'));
+		for (i = 0; i < dropEvents.length; i++) {
+			listen(doc, dropEvents[i], stopWhen('_NoDrop'));
+			listen(textArea, dropEvents[i], stopWhen('_NoDrop'));
+		}
 	};
-	P._cleanWord = function (h, f) {
-		if (f) h = h.replace(/^[\s\S]*<body[^>]*>|<\/body>[\s\S]*$/gi, '');
-		return h.replace(/<!--[\s\S]*?-->|<!\[[^\]]*\]>|<xml[^>]*>[\s\S]*?<\/xml>|<\/?(\w+:\w+|meta|link)(\s[^>]*)?>/gi, '')
-			.replace(/\sclass=("?)Mso[^"\s>]*\1|\slang=("?)[^"\s>]*\2/gi, '')
-			.replace(/\sstyle="([^"]*)"/gi, function (m, s) { s = s.replace(/(^|;)\s*mso-[^;]*/gi, '').replace(/^[\s;]+/, ''); return s ? ' style="' + s + '"' : ''; })
+
+	// Hot keys are [fn(editor, event), character or null, alt, shift, ctrl]; one with no character runs on any key but a
+	// modifier alone.
+	HTMLEditor.prototype._key = function (event) {
+		var editor = this;
+		var hotKeys = editor._hotkeys;
+		var key = (event.key || '').toLowerCase();
+		var modifierOnly = /^(control|shift|alt|meta)$/.test(key);
+		var withControl, i;
+		for (i = 0; hotKeys && i < hotKeys.length; i++) {
+			if ((hotKeys[i][1] == null ? !modifierOnly : hotKeys[i][1] == key) && !hotKeys[i][2] == !event.altKey && !hotKeys[i][3] == !event.shiftKey && !hotKeys[i][4] == !event.ctrlKey) {
+				stopEvent(event);
+				hotKeys[i][0](editor, event);
+				return;
+			}
+		}
+		if (!editor.keyboardEnabled) return stopEvent(event);
+		if (editor._mode != 'html' || event.target == editor._textArea || modifierOnly) return;
+		withControl = event.ctrlKey || event.metaKey;
+		if (event.keyCode == 9) {
+			stopEvent(event);
+			if (!editor.suppressTab) editor.insertHTML('&nbsp;&nbsp;&nbsp; ');
+		} else if (withControl && (key == 'z' || key == 'y')) {
+			stopEvent(event);
+			if (key == 'y' || event.shiftKey) editor.redo();
+			else editor.undo();
+		} else {
+			if (withControl || event.keyCode == 13 || new Date() - (editor._lastKeyTime || 0) > 1000) editor._undoSave();
+			editor._lastKeyTime = new Date();
+		}
+	};
+
+	HTMLEditor.prototype._paste = function (event) {
+		var editor = this;
+		var html = event.clipboardData && event.clipboardData.getData('text/html');
+		if (editor._NoPaste) return stopEvent(event);
+		if (html && (editor._wordPaste || /urn:schemas-microsoft-com|mso-|class=["']?Mso/i.test(html))) {
+			stopEvent(event);
+			editor.insertHTML(editor._cleanWord(html, true));
+		} else {
+			editor._undoSave();
+		}
+		editor._wordPaste = false;
+	};
+
+	// Removes what Word adds to HTML: comments, conditional and XML blocks, namespaced tags (o:p), meta and link tags,
+	// Mso classes, lang attributes and mso- styles, in either quotes; wholePage takes the body of a whole page.
+	HTMLEditor.prototype._cleanWord = function (html, wholePage) {
+		if (wholePage) html = html.replace(/^[\s\S]*<body[^>]*>|<\/body>[\s\S]*$/gi, '');
+		return html.replace(/<!--[\s\S]*?-->|<!\[[^\]]*\]>|<xml[^>]*>[\s\S]*?<\/xml>|<\/?(\w+:\w+|meta|link)(\s[^>]*)?>/gi, '')
+			.replace(/\sclass=(["']?)Mso[^"'\s>]*\1|\slang=(["']?)[^"'\s>]*\2/gi, '')
+			.replace(/\sstyle=(["'])([\s\S]*?)\1/gi, function (attribute, quote, style) {
+				style = style.replace(/(^|;)\s*mso-[^;]*/gi, '').replace(/^[\s;]+/, '');
+				return style ? ' style=' + quote + style + quote : '';
+			})
 			.replace(/<span\s*>([\s\S]*?)<\/span>/gi, '$1');
 	};
 
-	// content
-	P._setBody = function (h) {
-		var d = this.getDocument();
-		if (this.fullHTML && /<html/i.test(h)) d.documentElement.innerHTML = h.replace(/^[\s\S]*?<html[^>]*>|<\/html>[\s\S]*$/gi, '');
-		else d.body.innerHTML = h;
+	HTMLEditor.prototype._setBody = function (html) {
+		var doc = this.getDocument();
+		if (this.fullHTML && /<html/i.test(html)) doc.documentElement.innerHTML = html.replace(/^[\s\S]*?<html[^>]*>|<\/html>[\s\S]*$/gi, '');
+		else doc.body.innerHTML = html;
 		this._styles();
 	};
-	P._styles = function () {
-		var o = this, d = o.getDocument(), hd = d && d.getElementsByTagName('head')[0], l, i, im = o._images, a = o._addCssFiles || [], s = '';
-		function add(t, v, x) {
-			if (!v) return;
-			var e = d.createElement(t); e.setAttribute('data-he', x || 1);
-			if (t == 'link') { e.rel = 'stylesheet'; e.href = v; } else e.textContent = v;
-			hd.appendChild(e);
-		}
-		function mk(b, q, u) { return b ? q + '{padding-left:14px;background:url("' + u + '") no-repeat 0 50%}' : ''; }
-		if (!hd) return;
-		l = hd.querySelectorAll('[data-he]');
-		for (i = 0; i < l.length; i++) l[i].parentNode.removeChild(l[i]);
-		if (o.defaultStyles) add('style', o.defaultStyles); else { add('link', o._CSSfile); add('link', im[10]); }
-		for (i = 0; i < a.length; i++) add('link', a[i]);
-		if (o._DefaultFontFamily) s += 'font-family:' + o._DefaultFontFamily + ';';
-		if (o._DefaultFontSize) s += 'font-size:' + o._DefaultFontSize + ';';
-		add('style', s && 'body{' + s + '}');
-		if (o._mode == 'html') {
-			add('link', im[11], 'd');
-			add('style', mk(o.showAnchors, 'a[name]:not([href])', im[0]) + mk(o.showPlaceHolders, HTMLEditor.placeHolderSel, im[4]), 'd');
-		}
-	};
-	P._design = function () { var d = this.getDocument(); d.designMode = this._mode == 'html' ? 'on' : 'off'; this._styles(); };
-	P._html = function () {
-		var o = this, d = o.getDocument(), h, c, l, i;
-		if (o._mode == 'text') h = o._textArea.value;
-		else if (o.fullHTML) {
-			c = d.documentElement.cloneNode(true); l = c.querySelectorAll('[data-he]');
-			for (i = 0; i < l.length; i++) l[i].parentNode.removeChild(l[i]);
-			h = '<html>' + c.innerHTML + '</html>';
-		} else h = d.body.innerHTML;
-		h = h.replace(/\u200b/g, '');
-		if (o.NoScript) h = h.replace(/<script[\s\S]*?<\/script>/gi, '').replace(/\son\w+=("[^"]*"|'[^']*'|[^\s>]*)/gi, '').replace(/(href|src)=(["'])\s*javascript:[^"']*\2/gi, '$1=$2$2');
-		if (o.predicatedTags) h = h.replace(/<(\/?)b(?=[\s>])/gi, '<$1strong').replace(/<(\/?)i(?=[\s>])/gi, '<$1em');
-		if (o.relativeImages) h = h.split('src="' + location.protocol + '//' + location.host).join('src="');
-		if (o.NoUnicode) h = h.replace(/[\ud800-\udbff][\udc00-\udfff]|[\u0080-\uffff]/g, function (c) {
-			return '&#' + (c.length > 1 ? (c.charCodeAt(0) - 0xd800) * 1024 + c.charCodeAt(1) - 0xdc00 + 0x10000 : c.charCodeAt(0)) + ';';
-		});
-		return /^\s*(<br>|<p><br><\/p>)?\s*$/i.test(h) ? '' : h;
-	};
-	P._upd = function () { var o = this; clearTimeout(o._ut); o._ut = setTimeout(function () { o._sync(); }, 30); };
-	P._sync = function () {
-		var o = this, h, x;
-		if (o._disposed || !o.isActivated) return;
-		o._size();
-		if (o._mode == 'html' && o.updateToolbar) try { o.updateToolbar(); } catch (e) {}
-		h = o._html();
-		if (h != o._last) {
-			o._last = h; x = o._field(o.clientID);
-			if (x) x.value = enc(h);
-			if (o.clientValidation) o._validate();
-			if (o.onClientContentChanged) try { o.onClientContentChanged(o); } catch (e) {}
-		}
-	};
-	P._validate = function () {
-		var v = window.Page_Validators || [], i;
-		for (i = 0; i < v.length; i++) if (v[i].controltovalidate == this.clientID) {
-			if (window.ValidatorValidate) ValidatorValidate(v[i]); else if (window.ValidatorUpdateDisplay) ValidatorUpdateDisplay(v[i], v[i]._isvalid = v[i].evaluationfunction(v[i]));
-		}
-	};
-	P._size = function () {
-		var o = this, m = document.getElementById(o.mainDivId);
-		if (o._setRealSize && m && m.offsetWidth) { o._setRealSize(); o._setRealSize = null; }
-		if (o._iframe) o._iframe.style.height = o._textArea.style.height;
-	};
-	P._dispose = function () { var a = HTMLEditor._all, i; this._disposed = true; this._hideMenu(); clearTimeout(this._ut); for (i in a) if (a[i] == this) delete a[i]; };
 
-	// modes
-	P.mode = function () { return this._mode; };
-	P.setMode = function (m, cb) {
-		var o = this, t = o._textArea;
-		o._hideMenu();
-		if (o._iframe && m != o._mode) {
-			if (m == 'text') t.value = o._html();
-			else if (o._mode == 'text') { o._undoSave(); o._setBody(t.value); }
-			o._iframe.style.display = m == 'text' ? 'none' : '';
-			t.style.display = m == 'text' ? '' : 'none';
-			o._mode = m; o._design();
+	// The editor's own style and link elements in the iframe's head carry data-he: 1 for the content's styles, d for
+	// those of design mode only (left out of Preview and of the preview window).
+	HTMLEditor.prototype._styles = function () {
+		var editor = this;
+		var doc = editor.getDocument();
+		var head = doc && doc.getElementsByTagName('head')[0];
+		var images = editor._images;
+		var cssFiles = editor._addCssFiles || [];
+		var bodyStyle = '';
+		var added, i;
+		function add(tagName, value, kind) {
+			var element;
+			if (!value) return;
+			element = doc.createElement(tagName);
+			element.setAttribute('data-he', kind || 1);
+			if (tagName == 'link') {
+				element.rel = 'stylesheet';
+				element.href = value;
+			} else {
+				element.textContent = value;
+			}
+			head.appendChild(element);
 		}
-		o._waitSetMode = false;
-		if (typeof cb == 'function') cb();
-	};
-	P.focusEditor = function () {
-		this._size(); this._wasFocused = true;
-		try { if (this._mode == 'text') this._textArea.focus(); else this._iframe.contentWindow.focus(); } catch (e) {}
+		function markRule(shown, selector, imageUrl) {
+			return shown ? selector + '{padding-left:14px;background:url("' + imageUrl + '") no-repeat 0 50%}' : '';
+		}
+		if (!head) return;
+		added = head.querySelectorAll('[data-he]');
+		for (i = 0; i < added.length; i++) {
+			added[i].parentNode.removeChild(added[i]);
+		}
+		if (editor.defaultStyles) {
+			add('style', editor.defaultStyles);
+		} else {
+			add('link', editor._CSSfile);
+			add('link', images[10]);
+		}
+		for (i = 0; i < cssFiles.length; i++) {
+			add('link', cssFiles[i]);
+		}
+		if (editor._DefaultFontFamily) bodyStyle += 'font-family:' + editor._DefaultFontFamily + ';';
+		if (editor._DefaultFontSize) bodyStyle += 'font-size:' + editor._DefaultFontSize + ';';
+		add('style', bodyStyle && 'body{' + bodyStyle + '}');
+		if (editor._mode == 'html') {
+			add('link', images[11], 'd');
+			add('style', markRule(editor.showAnchors, 'a[name]:not([href])', images[0]) + markRule(editor.showPlaceHolders, HTMLEditor.placeHolderSel, images[4]), 'd');
+		}
 	};
 
-	// post back
-	P.__submit = function (b) {
-		var o = this, h, x, m;
-		if (o._disposed) return true;
-		x = o._field(o._hiddenContent + '_org');
-		h = o.isActivated ? o._html() : o._prepareHTML(x);
-		if (x) x.disabled = true;
-		if (!o._remainLf) h = h.replace(/>\s*\r?\n\s*</g, '><').replace(/\r?\n/g, ' ');
-		o._field(o._hiddenContent).value = h = enc(h);
-		x = o._field(o.clientID); if (x) x.value = h;
-		x = o._field('content_changed_' + o.clientID); if (x) x.value = o.isActivated && o._html() != o._org ? 1 : '';
-		x = o._field(o.mainDivVisibleName); m = document.getElementById(o.mainDivId);
-		if (x && m) x.value = m.style.display != 'none';
-		if (b) {
-			if (o._causesValidation && typeof Page_ClientValidate == 'function' && !Page_ClientValidate(o._validationGroup)) return false;
-			o._post(o.content_submitted_name);
+	HTMLEditor.prototype._design = function () {
+		var doc = this.getDocument();
+		doc.designMode = this._mode == 'html' ? 'on' : 'off';
+		this._styles();
+	};
+
+	// The content as it is posted: the source text in HTML text mode, else the iframe's body (or whole page with
+	// fullHTML) less the editor's own styles, with the content settings applied.
+	HTMLEditor.prototype._html = function () {
+		var editor = this;
+		var doc = editor.getDocument();
+		var html, page, added, i;
+		if (editor._mode == 'text') {
+			html = editor._textArea.value;
+		} else if (editor.fullHTML) {
+			page = doc.documentElement.cloneNode(true);
+			added = page.querySelectorAll('[data-he]');
+			for (i = 0; i < added.length; i++) {
+				added[i].parentNode.removeChild(added[i]);
+			}
+			html = '<html>' + page.innerHTML + '</html>';
+		} else {
+			html = doc.body.innerHTML;
+		}
+		html = html.replace(/\u200b/g, '');
+		if (editor.NoScript) {
+			html = html.replace(/<script[\s\S]*?<\/script>/gi, '').replace(/\son\w+=("[^"]*"|'[^']*'|[^\s>]*)/gi, '').replace(/(href|src)=(["'])\s*javascript:[^"']*\2/gi, '$1=$2$2');
+		}
+		if (editor.predicatedTags) html = html.replace(/<(\/?)b(?=[\s>])/gi, '<$1strong').replace(/<(\/?)i(?=[\s>])/gi, '<$1em');
+		if (editor.relativeImages) html = html.split('src="' + location.protocol + '//' + location.host).join('src="');
+		if (editor.NoUnicode) {
+			html = html.replace(/[\ud800-\udbff][\udc00-\udfff]|[\u0080-\uffff]/g, function (character) {
+				var code = character.length > 1 ? (character.charCodeAt(0) - 0xd800) * 1024 + character.charCodeAt(1) - 0xdc00 + 0x10000 : character.charCodeAt(0);
+				return '&#' + code + ';';
+			});
+		}
+		return /^\s*(<br>|<p><br><\/p>)?\s*$/i.test(html) ? '' : html;
+	};
+
+	HTMLEditor.prototype._upd = function () {
+		var editor = this;
+		clearTimeout(editor._updateTimer);
+		editor._updateTimer = setTimeout(function () {
+			editor._sync();
+		}, 30);
+	};
+
+	HTMLEditor.prototype._sync = function () {
+		var editor = this;
+		var html, field;
+		if (editor._disposed || !editor.isActivated) return;
+		editor._size();
+		if (editor._mode == 'html' && editor.updateToolbar) {
+			try {
+				editor.updateToolbar();
+			} catch (e) {
+			}
+		}
+		html = editor._html();
+		if (html == editor._last) return;
+		editor._last = html;
+		field = editor._field(editor.clientID);
+		if (field) field.value = encodeContent(html);
+		if (editor.clientValidation) editor._validate();
+		if (editor.onClientContentChanged) {
+			try {
+				editor.onClientContentChanged(editor);
+			} catch (e) {
+			}
+		}
+	};
+
+	HTMLEditor.prototype._validate = function () {
+		var validators = window.Page_Validators || [];
+		var i;
+		for (i = 0; i < validators.length; i++) {
+			if (validators[i].controltovalidate != this.clientID) continue;
+			if (window.ValidatorValidate) {
+				ValidatorValidate(validators[i]);
+			} else if (window.ValidatorUpdateDisplay) {
+				validators[i]._isvalid = validators[i].evaluationfunction(validators[i]);
+				ValidatorUpdateDisplay(validators[i], validators[i]._isvalid);
+			}
+		}
+	};
+
+	HTMLEditor.prototype._size = function () {
+		var editor = this;
+		var mainDiv = document.getElementById(editor.mainDivId);
+		if (editor._setRealSize && mainDiv && mainDiv.offsetWidth) {
+			editor._setRealSize();
+			editor._setRealSize = null;
+		}
+		if (editor._iframe) editor._iframe.style.height = editor._textArea.style.height;
+	};
+
+	HTMLEditor.prototype._dispose = function () {
+		var editors = HTMLEditor._all;
+		var id;
+		this._disposed = true;
+		this._hideMenu();
+		clearTimeout(this._updateTimer);
+		for (id in editors) {
+			if (editors[id] == this) delete editors[id];
+		}
+	};
+
+	HTMLEditor.prototype.mode = function () {
+		return this._mode;
+	};
+
+	HTMLEditor.prototype.setMode = function (mode, callback) {
+		var editor = this;
+		var textArea = editor._textArea;
+		editor._hideMenu();
+		if (editor._iframe && mode != editor._mode) {
+			if (mode == 'text') {
+				textArea.value = editor._html();
+			} else if (editor._mode == 'text') {
+				editor._undoSave();
+				editor._setBody(textArea.value);
+			}
+			editor._iframe.style.display = mode == 'text' ? 'none' : '';
+			textArea.style.display = mode == 'text' ? '' : 'none';
+			editor._mode = mode;
+			editor._design();
+		}
+		editor._waitSetMode = false;
+		if (typeof callback == 'function') callback();
+	};
+
+	HTMLEditor.prototype.focusEditor = function () {
+		this._size();
+		this._wasFocused = true;
+		try {
+			if (this._mode == 'text') this._textArea.focus();
+			else this._iframe.contentWindow.focus();
+		} catch (e) {
+		}
+	};
+
+	// True while the page's ASP.NET AJAX request manager is posting back in the background for an UpdatePanel that
+	// does not hold this editor.
+	function partialPostBackOutside(editor) {
+		var manager = window.Sys && Sys.WebForms && Sys.WebForms.PageRequestManager.getInstance();
+		var settings = manager && manager._postBackSettings;
+		var element;
+		if (!settings || !settings.async) return false;
+		for (element = editor._textArea; element; element = element.parentNode) {
+			if (element.id && manager._updatePanelClientIDs.indexOf(element.id) >= 0) return false;
+		}
+		return true;
+	}
+
+	// Fills the hidden fields before the form posts: submitButton comes from the editor's Submit button, fullPostBack
+	// from another editor's Submit or Cancel; with neither, the form's own submit runs it. Outside the UpdatePanel of
+	// a partial postback, AjaxCurrentContent false posts the content the page was served with.
+	HTMLEditor.prototype.__submit = function (submitButton, fullPostBack) {
+		var editor = this;
+		var orgField, postCurrent, html, field, mainDiv;
+		if (editor._disposed) return true;
+		orgField = editor._field(editor._hiddenContent + '_org');
+		postCurrent = editor.isActivated && (submitButton || fullPostBack || editor.AjaxCurrentContent || !partialPostBackOutside(editor));
+		html = postCurrent ? editor._html() : editor._prepareHTML(orgField);
+		if (orgField) orgField.disabled = true;
+		if (!editor._remainLf) html = html.replace(/>\s*\r?\n\s*</g, '><').replace(/\r?\n/g, ' ');
+		html = encodeContent(html);
+		editor._field(editor._hiddenContent).value = html;
+		field = editor._field(editor.clientID);
+		if (field) field.value = html;
+		field = editor._field('content_changed_' + editor.clientID);
+		if (field) field.value = postCurrent && editor._html() != editor._org ? 1 : '';
+		field = editor._field(editor.mainDivVisibleName);
+		mainDiv = document.getElementById(editor.mainDivId);
+		if (field && mainDiv) field.value = mainDiv.style.display != 'none';
+		if (submitButton) {
+			if (editor._causesValidation && typeof Page_ClientValidate == 'function' && !Page_ClientValidate(editor._validationGroup)) return false;
+			editor._post(editor.content_submitted_name);
 		}
 		return true;
 	};
-	P._post = function (n) {
-		var a = HTMLEditor._all, i;
-		for (i in a) if (a[i] != this && a[i].__submit) a[i].__submit();
-		this._field(n).value = 1; this.openWait(); this._form().submit();
-	};
-	P.__cancel = function () {
-		var o = this;
-		if (o.ClientCancel && o.ClientCancel(o) === false) return;
-		if (o._mode == 'text') o._textArea.value = o._org; else { o._undoSave(); o._setBody(o._org); o._upd(); }
-		if (o.content_canceled_event) { o.__submit(); o._post(o.content_canceled_name); }
-	};
 
-	// quick formatting
-	P._wrap = function (e, r) { e.appendChild(r.extractContents()); r.insertNode(e); r.selectNodeContents(e); this._select(r); };
-	P.getClassName = function () {
-		var e = this._mode == 'html' && HTMLEditor.getSelParent(this);
-		return e && e.tagName != 'BODY' && e.className || '';
-	};
-	P.setClassName = function (c) {
-		var o = this, r, e, s, d = o.getDocument();
-		if (o._mode != 'html' || o.isPopup()) return false;
-		o.focusEditor(); r = o.getRange(); e = o.getSelectedElement();
-		if (!r || !e) return false;
-		o._undoSave();
-		if (!r.collapsed && c && r.toString() != e.textContent) {
-			s = d.createElement('span'); s.className = c; o._wrap(s, r);
-		} else if (e.tagName == 'BODY') return false;
-		else if (c) e.className = c; else e.removeAttribute('class');
-		o._upd(); return true;
-	};
-
-	// context menu: entries [TAG or '*', fn(editor, element), title, separatorBefore, enabled, check(editor, element) or null, builtIn, name]
-	P.RemoveContextMenuItem = function (n) { var m = this._ContextMenu, i; for (i = m.length - 1; i >= 0; i--) if (m[i][7] == n) m.splice(i, 1); };
-	P._context_menu_loc = function (a) { var m = this._ContextMenu, i, j; for (i = 0; i < a.length; i++) for (j = 0; j < m.length; j++) if (m[j][7] == a[i][0]) m[j][2] = a[i][1]; };
-	P._showMenu = function (t, x, y) {
-		var o = this, m = o._ContextMenu, u, i, e, r, n = 0;
-		o._hideMenu();
-		if (o._mode != 'html' || o.isPopup() || !t) return false;
-		if (t.nodeType != 1) t = t.parentNode;
-		r = o._iframe.getBoundingClientRect();
-		u = o._menu = document.createElement('div');
-		u.style.cssText = 'position:absolute;z-index:10000;background:#fff;border:1px solid #888;padding:2px 0;font:12px tahoma,arial;box-shadow:2px 2px 4px #aaa;left:' +
-			(r.left + x + window.pageXOffset) + 'px;top:' + (r.top + y + window.pageYOffset) + 'px';
-		for (i = 0; i < m.length; i++) {
-			for (e = t; e && e.nodeType == 1 && m[i][0] != '*' && e.tagName != m[i][0]; ) e = e.parentNode;
-			if (e && e.nodeType == 1 && m[i][4] && (!m[i][5] || m[i][5](o, e))) o._item(u, m[i], e, n++ && m[i][3]);
+	HTMLEditor.prototype._post = function (fieldName) {
+		var editors = HTMLEditor._all;
+		var id;
+		for (id in editors) {
+			if (editors[id] != this && editors[id].__submit) editors[id].__submit(false, true);
 		}
-		if (n) document.body.appendChild(u); else o._menu = null;
-		return n > 0;
+		this._field(fieldName).value = 1;
+		this.openWait();
+		this._form().submit();
 	};
-	P._item = function (u, a, e, s) {
-		var o = this, v = document.createElement('div');
-		v.style.cssText = 'padding:2px 16px;cursor:pointer;white-space:nowrap' + (s ? ';border-top:1px solid #ccc' : '');
-		v.textContent = a[2];
-		v.onmouseover = function () { v.style.background = '#c9dcf2'; };
-		v.onmouseout = function () { v.style.background = ''; };
-		v.onmousedown = function (ev) { E(ev); o._hideMenu(); o.focusEditor(); a[1](o, e); o._upd(); };
-		u.appendChild(v);
-	};
-	P._hideMenu = function () { var u = this._menu; if (u && u.parentNode) u.parentNode.removeChild(u); this._menu = null; };
-	P.contextMenu = function () { var r = this.getRange(), b = r && r.getBoundingClientRect(); if (b) this._showMenu(this.getSelectedElement(), b.left, b.bottom); };
 
-	// fonts, colours and the text indicator
-	P._qv = function (c) { try { return this._mode == 'html' ? this.getDocument().queryCommandValue(c) : ''; } catch (e) { return ''; } };
-	P.foreColorValue = function () { return this._qv('foreColor'); };
-	P.backColorValue = function () { var v = this._qv('backColor'); return /^rgba\(.*,\s*0\)$/.test(v) ? 'transparent' : v; };
-	P.fontName = function (s, e) { this._font(s, e, 'fontFamily'); };
-	P.fontSize = function (s, e) { this._font(s, e, 'fontSize'); };
-	P._font = function (s, e, p) { if (e && e.type == 'click' && !HTMLEditor.is_Safari) return; this.focusEditor(); if (s.value) this._styleSel(p, s.value); };
-	P._styleSel = function (p, v) {
-		var o = this, d = o.getDocument(), r = o.getRange(), l, i, e, n, a = [];
-		if (o._mode != 'html' || !r) return;
-		o._undoSave();
-		if (r.collapsed) {
-			n = d.createElement('span'); n.style[p] = v; n.appendChild(d.createTextNode('\u200b')); r.insertNode(n);
-			r.setStart(n.firstChild, 1); r.collapse(true); o._select(r);
+	HTMLEditor.prototype.__cancel = function () {
+		var editor = this;
+		if (editor.ClientCancel && editor.ClientCancel(editor) === false) return;
+		if (editor._mode == 'text') {
+			editor._textArea.value = editor._org;
 		} else {
-			d.execCommand('styleWithCSS', false, false); d.execCommand('fontSize', false, 7);
-			l = d.body.querySelectorAll('font[size="7"]');
-			for (i = 0; i < l.length; i++) { e = l[i]; n = d.createElement('span'); n.style[p] = v; while (e.firstChild) n.appendChild(e.firstChild); e.parentNode.replaceChild(n, e); a.push(n); }
-			if (a.length) { r = d.createRange(); r.setStartBefore(a[0]); r.setEndAfter(a[a.length - 1]); o._select(r); }
+			editor._undoSave();
+			editor._setBody(editor._org);
+			editor._upd();
 		}
-		o._upd();
-	};
-	P.fontNameState = function (id) { return this._fstate(id, 'fontFamily'); };
-	P.fontSizeState = function (id) { return this._fstate(id, 'fontSize'); };
-	P._fstate = function (id, p) {
-		var o = this, e = o._iframe && HTMLEditor.getSelParent(o), b, v, x, s, i;
-		function px(q) { return parseFloat(q) * (/pt$/.test(q) ? 4 / 3 : 1); }
-		function ff(q) { return (q || '').split(',')[0].replace(/["'\s]/g, '').toLowerCase(); }
-		if (!e) return '';
-		b = e.ownerDocument.body; v = o._iframe.contentWindow.getComputedStyle(e, null)[p];
-		if (!id) return v;
-		s = document.getElementById(id).getElementsByTagName('select')[0];
-		for (x = e; x && x != b && !x.style[p] && !(x.tagName == 'FONT' && x.getAttribute(p == 'fontSize' ? 'size' : 'face')); ) x = x.parentNode;
-		for (i = s.options.length - 1; i > 0 && !(p == 'fontSize' ? Math.abs(px(s.options[i].value) - px(v)) < 0.5 : ff(s.options[i].value) == ff(v)); i--);
-		s.selectedIndex = o._FontNotSet && (!x || x == b) ? 0 : i;
-	};
-	P._clearColor = function (p, c) {
-		var o = this, d = o.getDocument(), r = o.getRange(), a = p == 'color' ? 'color' : 'bgcolor', k = 'rgb(1, 2, 3)', l, i, j, e, q = [];
-		function un(e) { e.style[p] = ''; e.removeAttribute(a); if (!e.getAttribute('style')) e.removeAttribute('style'); if (/^(SPAN|FONT)$/.test(e.tagName) && !e.attributes.length) unwrap(e); }
-		if (o._mode != 'html' || !r) return;
-		o._undoSave();
-		if (r.collapsed) {
-			for (e = HTMLEditor.getSelParent(o); e && e.tagName != 'BODY'; e = e.parentNode) if (e.style[p] || e.getAttribute(a)) { un(e); break; }
-		} else {
-			d.execCommand('styleWithCSS', false, true); d.execCommand(c, false, k); d.execCommand('styleWithCSS', false, false);
-			l = d.body.getElementsByTagName('*');
-			for (i = 0; i < l.length; i++) if (l[i].style[p] == k) q.push(l[i]);
-			for (i = 0; i < q.length; i++) { l = q[i].getElementsByTagName('*'); for (j = l.length - 1; j >= 0; j--) un(l[j]); un(q[i]); }
+		if (editor.content_canceled_event) {
+			editor.__submit(false, true);
+			editor._post(editor.content_canceled_name);
 		}
-		o._upd();
 	};
-	P.foreColorClear = function () { this._clearColor('color', 'foreColor'); };
-	P.backColorClear = function () { this._clearColor('backgroundColor', 'hiliteColor'); };
 
-	// other commands
-	P._each = function (f) {
-		var r = this.getRange(), l, i, a = [];
-		if (!r) return;
-		l = this.getDocument().body.getElementsByTagName('*');
-		for (i = 0; i < l.length; i++) if (r.intersectsNode(l[i])) a.push(l[i]);
-		for (i = 0; i < a.length; i++) f(a[i], r);
-	};
-	P._block = function () {
-		var e = HTMLEditor.getSelParent(this), w = this._iframe.contentWindow;
-		while (e && e.tagName != 'BODY' && w.getComputedStyle(e, null).display == 'inline') e = e.parentNode;
-		return e;
-	};
-	P.clearStyles = function () {
-		var o = this;
-		if (o._mode == 'html') o._loadModule('_clearStyles', function (t) { if (t) new Function('E', t.replace(/<\/?script[^>]*>/gi, ''))(o); });
-	};
-	P._list = function (c) {
-		var o = this, d = o.getDocument(), r, l, i, p, q, b;
-		o._exec(c); r = o.getRange(); b = r && [r.startContainer, r.startOffset, r.endContainer, r.endOffset];
-		l = d.querySelectorAll('p>ul,p>ol');
-		for (i = 0; i < l.length; i++) {
-			p = l[i].parentNode; q = p.cloneNode(false);
-			while (l[i].nextSibling) q.appendChild(l[i].nextSibling);
-			p.parentNode.insertBefore(q, p.nextSibling); p.parentNode.insertBefore(l[i], q);
-			if (!p.firstChild) p.parentNode.removeChild(p);
-			if (!q.firstChild) q.parentNode.removeChild(q);
+	// The selected text as one range a block: each run of selected text within one block (the nearest ancestor that is
+	// not inline) gives a range, raised to whole elements where it starts or ends at their sides.
+	HTMLEditor.prototype._blockParts = function (range) {
+		var doc = this.getDocument();
+		var walker = doc.createTreeWalker(range.commonAncestorContainer, 4, null, false);
+		var parts = [];
+		var node, block, lastBlock, part, i;
+		for (node = walker.currentNode.nodeType == 3 ? walker.currentNode : walker.nextNode(); node; node = walker.nextNode()) {
+			if (!range.intersectsNode(node)) continue;
+			block = this._block(node);
+			if (block != lastBlock) {
+				part = doc.createRange();
+				part.setStart(node, node == range.startContainer ? range.startOffset : 0);
+				part.block = block;
+				parts.push(part);
+				lastBlock = block;
+			}
+			part.setEnd(node, node == range.endContainer ? range.endOffset : node.length);
 		}
-		if (b && l.length) { r = d.createRange(); r.setStart(b[0], b[1]); r.setEnd(b[2], b[3]); o._select(r); }
+		for (i = parts.length - 1; i >= 0; i--) {
+			raiseBoundaries(parts[i], parts[i].block);
+			if (parts[i].collapsed) parts.splice(i, 1);
+		}
+		return parts;
 	};
-	P.orderedList = function () { this._list('insertOrderedList'); };
-	P.bulletedList = function () { this._list('insertUnorderedList'); };
-	P.removeAlignment = function () {
+
+	// The blocks that hold the selected text, or the block at the caret.
+	HTMLEditor.prototype._selectedBlocks = function () {
+		var range = this.getRange();
+		var parts = range ? this._blockParts(range) : [];
+		var blocks = [];
+		var i;
+		for (i = 0; i < parts.length; i++) {
+			if (blocks.indexOf(parts[i].block) < 0) blocks.push(parts[i].block);
+		}
+		return blocks.length ? blocks : [this._block()];
+	};
+
+	// Puts the selected part of each block into a copy of wrapper, inside that block, and selects them.
+	HTMLEditor.prototype._wrap = function (wrapper, range) {
+		var parts = this._blockParts(range);
+		var first, holder, i;
+		for (i = 0; i < parts.length; i++) {
+			holder = first ? wrapper.cloneNode(false) : wrapper;
+			holder.appendChild(parts[i].extractContents());
+			parts[i].insertNode(holder);
+			first = first || holder;
+		}
+		if (!first) return;
+		range.setStart(first, 0);
+		range.setEnd(holder, holder.childNodes.length);
+		this._select(range);
+	};
+
+	HTMLEditor.prototype.getClassName = function () {
+		var element = this._mode == 'html' && HTMLEditor.getSelParent(this);
+		return element && element.tagName != 'BODY' && element.className || '';
+	};
+
+	HTMLEditor.prototype.setClassName = function (className) {
+		var editor = this;
+		var range, element, span;
+		if (editor._mode != 'html' || editor.isPopup()) return false;
+		editor.focusEditor();
+		range = editor.getRange();
+		element = editor.getSelectedElement();
+		if (!range || !element) return false;
+		editor._undoSave();
+		if (!range.collapsed && className && range.toString() != element.textContent) {
+			span = editor.getDocument().createElement('span');
+			span.className = className;
+			editor._wrap(span, range);
+		} else if (element.tagName == 'BODY') {
+			return false;
+		} else if (className) {
+			element.className = className;
+		} else {
+			element.removeAttribute('class');
+		}
+		editor._upd();
+		return true;
+	};
+
+	HTMLEditor.prototype.RemoveContextMenuItem = function (name) {
+		var menu = this._ContextMenu;
+		var i;
+		for (i = menu.length - 1; i >= 0; i--) {
+			if (menu[i][7] == name) menu.splice(i, 1);
+		}
+	};
+
+	HTMLEditor.prototype._context_menu_loc = function (titles) {
+		var menu = this._ContextMenu;
+		var i, j;
+		for (i = 0; i < titles.length; i++) {
+			for (j = 0; j < menu.length; j++) {
+				if (menu[j][7] == titles[i][0]) menu[j][2] = titles[i][1];
+			}
+		}
+	};
+
+	// Shows the entries whose tag is the target's or an ancestor's (or '*'), enabled and passing their check, at the
+	// given point of the iframe; false when there is none.
+	HTMLEditor.prototype._showMenu = function (target, x, y) {
+		var editor = this;
+		var entries = editor._ContextMenu;
+		var shown = 0;
+		var menu, frameBox, element, i;
+		editor._hideMenu();
+		if (editor._mode != 'html' || editor.isPopup() || !target) return false;
+		if (target.nodeType != 1) target = target.parentNode;
+		frameBox = editor._iframe.getBoundingClientRect();
+		menu = editor._menu = document.createElement('div');
+		menu.style.cssText = 'position:absolute;z-index:10000;background:#fff;border:1px solid #888;padding:2px 0;font:12px tahoma,arial;box-shadow:2px 2px 4px #aaa;left:' +
+			(frameBox.left + x + window.pageXOffset) + 'px;top:' + (frameBox.top + y + window.pageYOffset) + 'px';
+		for (i = 0; i < entries.length; i++) {
+			element = target;
+			while (element && element.nodeType == 1 && entries[i][0] != '*' && element.tagName != entries[i][0]) {
+				element = element.parentNode;
+			}
+			if (element && element.nodeType == 1 && entries[i][4] && (!entries[i][5] || entries[i][5](editor, element))) {
+				editor._item(menu, entries[i], element, shown > 0 && entries[i][3]);
+				shown++;
+			}
+		}
+		if (shown) document.body.appendChild(menu);
+		else editor._menu = null;
+		return shown > 0;
+	};
+
+	HTMLEditor.prototype._item = function (menu, entry, element, separatorBefore) {
+		var editor = this;
+		var item = document.createElement('div');
+		item.style.cssText = 'padding:2px 16px;cursor:pointer;white-space:nowrap' + (separatorBefore ? ';border-top:1px solid #ccc' : '');
+		item.textContent = entry[2];
+		item.onmouseover = function () {
+			item.style.background = '#c9dcf2';
+		};
+		item.onmouseout = function () {
+			item.style.background = '';
+		};
+		item.onmousedown = function (event) {
+			stopEvent(event);
+			editor._hideMenu();
+			editor.focusEditor();
+			entry[1](editor, element);
+			editor._upd();
+		};
+		menu.appendChild(item);
+	};
+
+	HTMLEditor.prototype._hideMenu = function () {
+		var menu = this._menu;
+		if (menu && menu.parentNode) menu.parentNode.removeChild(menu);
+		this._menu = null;
+	};
+
+	HTMLEditor.prototype.contextMenu = function () {
+		var range = this.getRange();
+		var box = range && range.getBoundingClientRect();
+		if (box) this._showMenu(this.getSelectedElement(), box.left, box.bottom);
+	};
+
+	HTMLEditor.prototype._queryValue = function (command) {
+		try {
+			return this._mode == 'html' ? this.getDocument().queryCommandValue(command) : '';
+		} catch (e) {
+			return '';
+		}
+	};
+
+	HTMLEditor.prototype.foreColorValue = function () {
+		return this._queryValue('foreColor');
+	};
+
+	HTMLEditor.prototype.backColorValue = function () {
+		var value = this._queryValue('backColor');
+		return /^rgba\(.*,\s*0\)$/.test(value) ? 'transparent' : value;
+	};
+
+	HTMLEditor.prototype.fontName = function (select, event) {
+		this._font(select, event, 'fontFamily');
+	};
+
+	HTMLEditor.prototype.fontSize = function (select, event) {
+		this._font(select, event, 'fontSize');
+	};
+
+	HTMLEditor.prototype._font = function (select, event, property) {
+		if (event && event.type == 'click' && !HTMLEditor.is_Safari) return;
+		this.focusEditor();
+		if (select.value) this._styleSel(property, select.value);
+	};
+
+	// Sets a style property on the selection through spans; at a caret, on a span holding a zero-width space that
+	// takes the typing and that _html leaves out.
+	HTMLEditor.prototype._styleSel = function (property, value) {
+		var editor = this;
+		var doc = editor.getDocument();
+		var range = editor.getRange();
+		var spans = [];
+		var fonts, font, span, i;
+		if (editor._mode != 'html' || !range) return;
+		editor._undoSave();
+		if (range.collapsed) {
+			span = doc.createElement('span');
+			span.style[property] = value;
+			span.appendChild(doc.createTextNode('\u200b'));
+			range.insertNode(span);
+			range.setStart(span.firstChild, 1);
+			range.collapse(true);
+			editor._select(range);
+		} else {
+			doc.execCommand('styleWithCSS', false, false);
+			doc.execCommand('fontSize', false, 7);
+			fonts = doc.body.querySelectorAll('font[size="7"]');
+			for (i = 0; i < fonts.length; i++) {
+				font = fonts[i];
+				span = doc.createElement('span');
+				span.style[property] = value;
+				while (font.firstChild) {
+					span.appendChild(font.firstChild);
+				}
+				font.parentNode.replaceChild(span, font);
+				spans.push(span);
+			}
+			if (spans.length) {
+				range = doc.createRange();
+				range.setStartBefore(spans[0]);
+				range.setEndAfter(spans[spans.length - 1]);
+				editor._select(range);
+			}
+		}
+		editor._upd();
+	};
+
+	HTMLEditor.prototype.fontNameState = function (buttonId) {
+		return this._fontState(buttonId, 'fontFamily');
+	};
+
+	HTMLEditor.prototype.fontSizeState = function (buttonId) {
+		return this._fontState(buttonId, 'fontSize');
+	};
+
+	// With no button id, the computed font property at the selection; with one, selects the option of that
+	// button's select that matches it (the first, "not set", when FontNotSet and no element sets the property).
+	HTMLEditor.prototype._fontState = function (buttonId, property) {
+		var editor = this;
+		var element = editor._iframe && HTMLEditor.getSelParent(editor);
+		var body, value, setter, select, i;
+		function pixels(size) {
+			return parseFloat(size) * (/pt$/.test(size) ? 4 / 3 : 1);
+		}
+		function firstFamily(family) {
+			return (family || '').split(',')[0].replace(/["'\s]/g, '').toLowerCase();
+		}
+		function matches(optionValue) {
+			if (property == 'fontSize') return Math.abs(pixels(optionValue) - pixels(value)) < 0.5;
+			return firstFamily(optionValue) == firstFamily(value);
+		}
+		if (!element) return '';
+		body = element.ownerDocument.body;
+		value = editor._iframe.contentWindow.getComputedStyle(element, null)[property];
+		if (!buttonId) return value;
+		select = document.getElementById(buttonId).getElementsByTagName('select')[0];
+		setter = element;
+		while (setter && setter != body && !setter.style[property] && !(setter.tagName == 'FONT' && setter.getAttribute(property == 'fontSize' ? 'size' : 'face'))) {
+			setter = setter.parentNode;
+		}
+		i = select.options.length - 1;
+		while (i > 0 && !matches(select.options[i].value)) {
+			i--;
+		}
+		select.selectedIndex = editor._FontNotSet && (!setter || setter == body) ? 0 : i;
+	};
+
+	// Removes a colour (style property, or the attribute of a font element) from the element at the caret, or from
+	// the selection: the browser's command marks it with a colour of its own, whose elements are then cleared.
+	HTMLEditor.prototype._clearColor = function (property, command) {
+		var editor = this;
+		var doc = editor.getDocument();
+		var range = editor.getRange();
+		var attribute = property == 'color' ? 'color' : 'bgcolor';
+		var marker = 'rgb(1, 2, 3)';
+		var marked = [];
+		var elements, element, i, j;
+		function clear(element) {
+			element.style[property] = '';
+			element.removeAttribute(attribute);
+			if (!element.getAttribute('style')) element.removeAttribute('style');
+			if (/^(SPAN|FONT)$/.test(element.tagName) && !element.attributes.length) unwrap(element);
+		}
+		if (editor._mode != 'html' || !range) return;
+		editor._undoSave();
+		if (range.collapsed) {
+			for (element = HTMLEditor.getSelParent(editor); element && element.tagName != 'BODY'; element = element.parentNode) {
+				if (element.style[property] || element.getAttribute(attribute)) {
+					clear(element);
+					break;
+				}
+			}
+		} else {
+			doc.execCommand('styleWithCSS', false, true);
+			doc.execCommand(command, false, marker);
+			doc.execCommand('styleWithCSS', false, false);
+			elements = doc.body.getElementsByTagName('*');
+			for (i = 0; i < elements.length; i++) {
+				if (elements[i].style[property] == marker) marked.push(elements[i]);
+			}
+			for (i = 0; i < marked.length; i++) {
+				elements = marked[i].getElementsByTagName('*');
+				for (j = elements.length - 1; j >= 0; j--) {
+					clear(elements[j]);
+				}
+				clear(marked[i]);
+			}
+		}
+		editor._upd();
+	};
+
+	HTMLEditor.prototype.foreColorClear = function () {
+		this._clearColor('color', 'foreColor');
+	};
+
+	HTMLEditor.prototype.backColorClear = function () {
+		this._clearColor('backgroundColor', 'hiliteColor');
+	};
+
+	// Calls handler(element, range) for each element that the selection touches.
+	HTMLEditor.prototype._each = function (handler) {
+		var range = this.getRange();
+		var touched = [];
+		var elements, i;
+		if (!range) return;
+		elements = this.getDocument().body.getElementsByTagName('*');
+		for (i = 0; i < elements.length; i++) {
+			if (range.intersectsNode(elements[i])) touched.push(elements[i]);
+		}
+		for (i = 0; i < touched.length; i++) {
+			handler(touched[i], range);
+		}
+	};
+
+	// The nearest ancestor of node (by default the selection's element) that is not inline, or the body.
+	HTMLEditor.prototype._block = function (node) {
+		var element = node ? (node.nodeType == 1 ? node : node.parentNode) : HTMLEditor.getSelParent(this);
+		var frameWindow = this._iframe.contentWindow;
+		while (element && element.tagName != 'BODY' && frameWindow.getComputedStyle(element, null).display == 'inline') {
+			element = element.parentNode;
+		}
+		return element;
+	};
+
+	HTMLEditor.prototype.clearStyles = function () {
+		var editor = this;
+		if (editor._mode != 'html') return;
+		editor._loadModule('_clearStyles', function (text) {
+			if (text) new Function('E', text.replace(/<\/?script[^>]*>/gi, ''))(editor);
+		});
+	};
+
+	// Each selected block becomes a paragraph of its own (the browser's command joins several into one); the new
+	// paragraphs are selected.
+	HTMLEditor.prototype.paragraph = function () {
+		var editor = this;
+		var doc = editor.getDocument();
+		var blocks, range, start, i;
+		if (editor._mode != 'html') return;
+		blocks = editor._selectedBlocks();
+		if (blocks.length < 2) return editor._exec('formatBlock', '<p>');
+		editor.focusEditor();
+		editor._undoSave();
+		for (i = 0; i < blocks.length; i++) {
+			range = doc.createRange();
+			range.selectNodeContents(blocks[i]);
+			editor._select(range);
+			doc.execCommand('formatBlock', false, '<p>');
+			range = editor.getRange();
+			start = start || [range.startContainer, range.startOffset];
+		}
+		range.setStart(start[0], start[1]);
+		editor._select(range);
+		editor._upd();
+	};
+
+	// A list command leaves the list inside the paragraph it was made in: the paragraph is split around it.
+	HTMLEditor.prototype._list = function (command) {
+		var editor = this;
+		var doc = editor.getDocument();
+		var range, boundaries, lists, list, paragraph, rest, i;
+		editor._exec(command);
+		range = editor.getRange();
+		boundaries = range && [range.startContainer, range.startOffset, range.endContainer, range.endOffset];
+		lists = doc.querySelectorAll('p>ul,p>ol');
+		for (i = 0; i < lists.length; i++) {
+			list = lists[i];
+			paragraph = list.parentNode;
+			rest = paragraph.cloneNode(false);
+			while (list.nextSibling) {
+				rest.appendChild(list.nextSibling);
+			}
+			paragraph.parentNode.insertBefore(rest, paragraph.nextSibling);
+			paragraph.parentNode.insertBefore(list, rest);
+			if (!paragraph.firstChild) paragraph.parentNode.removeChild(paragraph);
+			if (!rest.firstChild) rest.parentNode.removeChild(rest);
+		}
+		if (boundaries && lists.length) {
+			range = doc.createRange();
+			range.setStart(boundaries[0], boundaries[1]);
+			range.setEnd(boundaries[2], boundaries[3]);
+			editor._select(range);
+		}
+	};
+
+	HTMLEditor.prototype.orderedList = function () {
+		this._list('insertOrderedList');
+	};
+
+	HTMLEditor.prototype.bulletedList = function () {
+		this._list('insertUnorderedList');
+	};
+
+	HTMLEditor.prototype.removeAlignment = function () {
 		if (this._mode != 'html') return;
 		this._undoSave();
-		this._each(function (e) { e.style.textAlign = ''; e.removeAttribute('align'); if (!e.getAttribute('style')) e.removeAttribute('style'); });
+		this._each(function (element) {
+			element.style.textAlign = '';
+			element.removeAttribute('align');
+			if (!element.getAttribute('style')) element.removeAttribute('style');
+		});
 		this._upd();
 	};
-	P._dir = function (v) {
-		var o = this, e;
-		if (o._mode != 'html') return;
-		o._undoSave(); e = o._block();
-		if (!e || e.tagName == 'BODY') { o.getDocument().execCommand('formatBlock', false, '<p>'); e = o._block(); }
-		if (e) e.dir = v;
-		o._upd();
-	};
-	P.ltr = function () { this._dir('ltr'); };
-	P.rtl = function () { this._dir('rtl'); };
-	P.ltrState = function () { return this._dirState() == 'ltr'; };
-	P.rtlState = function () { return this._dirState() == 'rtl'; };
-	P._dirState = function () { var e = this._mode == 'html' && this._block(); return e ? this._iframe.contentWindow.getComputedStyle(e, null).direction : ''; };
-	P._clip = function (c) { var r; try { r = this.getDocument().execCommand(c, false, null); } catch (e) {} if (!r) this._alert(c + 'NotAllowed'); this._upd(); };
-	P.cut = function () { this._undoSave(); this._clip('cut'); };
-	P.copy = function () { this._clip('copy'); };
-	P.paste = function () { if (!this._NoPaste) { this._undoSave(); this._clip('paste'); } };
-	P.pasteWord = function () { this._wordPaste = !this._NoPaste; this.paste(); };
-	P.makeNotEditable = function () {
-		var o = this, r = o.getRange(), e, d;
-		if (o._mode != 'html' || !r) return;
-		for (e = o.getSelectedElement(); e && e.nodeType == 1; e = e.parentNode)
-			if (e.getAttribute('contenteditable') == 'false') { o._undoSave(); e.removeAttribute('contenteditable'); if (!e.attributes.length) unwrap(e); return o._upd(); }
-		if (r.collapsed) return o._alert('selectText');
-		o._undoSave(); d = o.getDocument().createElement('span'); d.contentEditable = false; o._wrap(d, r); o._upd();
-	};
-	P._case = function (u) {
-		var o = this, r = o.getRange(), w, n, s, e, t, sc, so, ec, eo;
-		if (o._mode != 'html' || !r) return;
-		if (r.collapsed) return o._alert('selectText');
-		o._undoSave(); sc = r.startContainer; so = r.startOffset; ec = r.endContainer; eo = r.endOffset;
-		w = o.getDocument().createTreeWalker(r.commonAncestorContainer, 4, null, false);
-		for (n = w.currentNode.nodeType == 3 ? w.currentNode : w.nextNode(); n; n = w.nextNode()) if (r.intersectsNode(n)) {
-			s = n == sc ? so : 0; e = n == ec ? eo : n.length; t = n.data.substring(s, e);
-			n.data = n.data.substring(0, s) + (u ? t.toUpperCase() : t.toLowerCase()) + n.data.substring(e);
+
+	// Sets the direction of each selected block; text right in the body is made a paragraph first.
+	HTMLEditor.prototype._dir = function (direction) {
+		var editor = this;
+		var blocks, i;
+		if (editor._mode != 'html') return;
+		editor._undoSave();
+		blocks = editor._selectedBlocks();
+		if (blocks.length == 1 && (!blocks[0] || blocks[0].tagName == 'BODY')) {
+			editor.getDocument().execCommand('formatBlock', false, '<p>');
+			blocks = [editor._block()];
 		}
-		r = o.getDocument().createRange(); r.setStart(sc, so); r.setEnd(ec, eo); o._select(r); o._upd();
+		for (i = 0; i < blocks.length; i++) {
+			if (blocks[i]) blocks[i].dir = direction;
+		}
+		editor._upd();
 	};
-	P.toLowerCase = function () { this._case(0); };
-	P.toUpperCase = function () { this._case(1); };
-	P.getFormat = function () {
-		var o = this, f = {}, i, s;
-		function nb(v, x) { return v == x ? '' : v; }
-		if (o._mode != 'html') return;
-		for (i = 0; i < F.length; i++) f[F[i]] = o.getDocument().queryCommandState(F[i]);
-		s = o._iframe.contentWindow.getComputedStyle(o.getDocument().body, null);
-		f.c = nb(o.foreColorValue(), s.color); f.b = nb(o.backColorValue(), s.backgroundColor); f.n = nb(o.fontNameState(), s.fontFamily); f.s = nb(o.fontSizeState(), s.fontSize);
-		o._format = f;
+
+	HTMLEditor.prototype.ltr = function () {
+		this._dir('ltr');
 	};
-	P.applyFormat = function () {
-		var o = this, f = o._format, d = o.getDocument(), r = o.getRange(), i;
-		if (o._mode != 'html') return;
-		if (!f) return o._alert('noFormatCopied');
-		if (!r || r.collapsed) return o._alert('selectText');
-		o._undoSave(); d.execCommand('removeFormat', false, null);
-		for (i = 0; i < F.length; i++) if (f[F[i]]) d.execCommand(F[i], false, null);
-		d.execCommand('styleWithCSS', false, true);
-		if (f.c) d.execCommand('foreColor', false, f.c);
-		if (f.n) d.execCommand('fontName', false, f.n);
-		if (f.b && f.b != 'transparent') d.execCommand('hiliteColor', false, f.b);
-		d.execCommand('styleWithCSS', false, false);
-		if (f.s) o._styleSel('fontSize', f.s);
-		o._upd();
+
+	HTMLEditor.prototype.rtl = function () {
+		this._dir('rtl');
 	};
-	P.selectNone = function () { var s = this.getDocument().getSelection(); if (s.rangeCount) s.collapseToEnd(); this._upd(); };
-	P.print = function () { this._iframe.contentWindow.print(); };
-	P.preview = function () {
-		var w = window.open('', '_blank'), d, l, i;
-		if (!w) return;
-		d = w.document; d.open(); d.write(this.getDocument().documentElement.outerHTML); d.close();
-		l = d.querySelectorAll('[data-he=d]'); for (i = 0; i < l.length; i++) l[i].parentNode.removeChild(l[i]);
+
+	HTMLEditor.prototype.ltrState = function () {
+		return this._dirState() == 'ltr';
 	};
-	P._height = function (n) {
-		var o = this, t = o._textArea, h = parseInt(t.style.height || t.offsetHeight, 10) + n, q = o.ShowQuickFormatDivId && document.getElementById(o.ShowQuickFormatDivId);
-		if (h < 60) return o._alert('heightLimit');
-		t.style.height = o._iframe.style.height = h + 'px';
-		if (q && (q = q.childNodes[1])) q.style.height = parseInt(q.style.height || q.offsetHeight, 10) + n + 'px';
+
+	HTMLEditor.prototype.rtlState = function () {
+		return this._dirState() == 'rtl';
 	};
-	P.increaseHeight = function () { this._height(50); };
-	P.decreaseHeight = function () { this._height(-50); };
-})(HTMLEditor.prototype);
+
+	HTMLEditor.prototype._dirState = function () {
+		var block = this._mode == 'html' && this._block();
+		return block ? this._iframe.contentWindow.getComputedStyle(block, null).direction : '';
+	};
+
+	HTMLEditor.prototype._clip = function (command) {
+		var done;
+		try {
+			done = this.getDocument().execCommand(command, false, null);
+		} catch (e) {
+		}
+		if (!done) this._alert(command + 'NotAllowed');
+		this._upd();
+	};
+
+	HTMLEditor.prototype.cut = function () {
+		this._undoSave();
+		this._clip('cut');
+	};
+
+	HTMLEditor.prototype.copy = function () {
+		this._clip('copy');
+	};
+
+	HTMLEditor.prototype.paste = function () {
+		if (this._NoPaste) return;
+		this._undoSave();
+		this._clip('paste');
+	};
+
+	HTMLEditor.prototype.pasteWord = function () {
+		this._wordPaste = !this._NoPaste;
+		this.paste();
+	};
+
+	// Wraps the selection in a span that is not editable, or makes the not-editable element at the selection
+	// editable again.
+	HTMLEditor.prototype.makeNotEditable = function () {
+		var editor = this;
+		var range = editor.getRange();
+		var element, span;
+		if (editor._mode != 'html' || !range) return;
+		for (element = editor.getSelectedElement(); element && element.nodeType == 1; element = element.parentNode) {
+			if (element.getAttribute('contenteditable') == 'false') {
+				editor._undoSave();
+				element.removeAttribute('contenteditable');
+				if (!element.attributes.length) unwrap(element);
+				return editor._upd();
+			}
+		}
+		if (range.collapsed) return editor._alert('selectText');
+		editor._undoSave();
+		span = editor.getDocument().createElement('span');
+		span.contentEditable = false;
+		editor._wrap(span, range);
+		editor._upd();
+	};
+
+	// Changes the case of the selected text and keeps it selected, also where the change makes it longer.
+	HTMLEditor.prototype._case = function (upper) {
+		var editor = this;
+		var range = editor.getRange();
+		var walker, node, start, end, text, changed, startContainer, startOffset, endContainer, endOffset;
+		if (editor._mode != 'html' || !range) return;
+		if (range.collapsed) return editor._alert('selectText');
+		editor._undoSave();
+		startContainer = range.startContainer;
+		startOffset = range.startOffset;
+		endContainer = range.endContainer;
+		endOffset = range.endOffset;
+		walker = editor.getDocument().createTreeWalker(range.commonAncestorContainer, 4, null, false);
+		for (node = walker.currentNode.nodeType == 3 ? walker.currentNode : walker.nextNode(); node; node = walker.nextNode()) {
+			if (!range.intersectsNode(node)) continue;
+			start = node == startContainer ? startOffset : 0;
+			end = node == endContainer ? endOffset : node.length;
+			text = node.data.substring(start, end);
+			changed = upper ? text.toUpperCase() : text.toLowerCase();
+			node.data = node.data.substring(0, start) + changed + node.data.substring(end);
+			if (node == endContainer) endOffset += changed.length - text.length;
+		}
+		range = editor.getDocument().createRange();
+		range.setStart(startContainer, startOffset);
+		range.setEnd(endContainer, endOffset);
+		editor._select(range);
+		editor._upd();
+	};
+
+	HTMLEditor.prototype.toLowerCase = function () {
+		this._case(false);
+	};
+
+	HTMLEditor.prototype.toUpperCase = function () {
+		this._case(true);
+	};
+
+	// Keeps the format at the selection: the toggles that are on, and the colours, font and size that differ from
+	// the body's.
+	HTMLEditor.prototype.getFormat = function () {
+		var editor = this;
+		var format = {};
+		var bodyStyle, i;
+		function unlessBody(value, bodyValue) {
+			return value == bodyValue ? '' : value;
+		}
+		if (editor._mode != 'html') return;
+		for (i = 0; i < formatCommands.length; i++) {
+			format[formatCommands[i]] = editor.getDocument().queryCommandState(formatCommands[i]);
+		}
+		bodyStyle = editor._iframe.contentWindow.getComputedStyle(editor.getDocument().body, null);
+		format.color = unlessBody(editor.foreColorValue(), bodyStyle.color);
+		format.backColor = unlessBody(editor.backColorValue(), bodyStyle.backgroundColor);
+		format.fontName = unlessBody(editor.fontNameState(), bodyStyle.fontFamily);
+		format.fontSize = unlessBody(editor.fontSizeState(), bodyStyle.fontSize);
+		editor._format = format;
+	};
+
+	HTMLEditor.prototype.applyFormat = function () {
+		var editor = this;
+		var format = editor._format;
+		var doc = editor.getDocument();
+		var range = editor.getRange();
+		var i;
+		if (editor._mode != 'html') return;
+		if (!format) return editor._alert('noFormatCopied');
+		if (!range || range.collapsed) return editor._alert('selectText');
+		editor._undoSave();
+		doc.execCommand('removeFormat', false, null);
+		for (i = 0; i < formatCommands.length; i++) {
+			if (format[formatCommands[i]]) doc.execCommand(formatCommands[i], false, null);
+		}
+		doc.execCommand('styleWithCSS', false, true);
+		if (format.color) doc.execCommand('foreColor', false, format.color);
+		if (format.fontName) doc.execCommand('fontName', false, format.fontName);
+		if (format.backColor && format.backColor != 'transparent') doc.execCommand('hiliteColor', false, format.backColor);
+		doc.execCommand('styleWithCSS', false, false);
+		if (format.fontSize) editor._styleSel('fontSize', format.fontSize);
+		editor._upd();
+	};
+
+	HTMLEditor.prototype.selectNone = function () {
+		var selection = this.getDocument().getSelection();
+		if (selection.rangeCount) selection.collapseToEnd();
+		this._upd();
+	};
+
+	HTMLEditor.prototype.print = function () {
+		this._iframe.contentWindow.print();
+	};
+
+	HTMLEditor.prototype.preview = function () {
+		var previewWindow = window.open('', '_blank');
+		var doc, designStyles, i;
+		if (!previewWindow) return;
+		doc = previewWindow.document;
+		doc.open();
+		doc.write(this.getDocument().documentElement.outerHTML);
+		doc.close();
+		designStyles = doc.querySelectorAll('[data-he=d]');
+		for (i = 0; i < designStyles.length; i++) {
+			designStyles[i].parentNode.removeChild(designStyles[i]);
+		}
+	};
+
+	HTMLEditor.prototype._height = function (change) {
+		var editor = this;
+		var textArea = editor._textArea;
+		var height = parseInt(textArea.style.height || textArea.offsetHeight, 10) + change;
+		var quickFormat = editor.ShowQuickFormatDivId && document.getElementById(editor.ShowQuickFormatDivId);
+		var styles = quickFormat && quickFormat.childNodes[1];
+		if (height < 60) return editor._alert('heightLimit');
+		textArea.style.height = editor._iframe.style.height = height + 'px';
+		if (styles) styles.style.height = parseInt(styles.style.height || styles.offsetHeight, 10) + change + 'px';
+	};
+
+	HTMLEditor.prototype.increaseHeight = function () {
+		this._height(50);
+	};
+
+	HTMLEditor.prototype.decreaseHeight = function () {
+		this._height(-50);
+	};
+})();
 
 // For the dialogs section: context-menu fns and checks are called as fn(editor, element); built-in items go into
 // HTMLEditor._defMenu as [TAG, fn, name, separatorBefore, true, check or null, true, name] (each editor copies it, and
