@@ -35,6 +35,7 @@ test('insert a link, a 2x3 table (then edit a cell), an image, a character and a
   await open('Default.aspx');
   await page.evaluate(() => { const d = obj_editor.getDocument(), r = d.createRange(); r.selectNodeContents(d.querySelector('b')); obj_editor._select(r); });
   await run('Create Link', { url: 'example.com', tooltip: 'Ex' });
+  await page.evaluate(() => { const t = obj_editor.getDocument().querySelector('p').lastChild, r = t.ownerDocument.createRange(); r.setStart(t, t.length); obj_editor._select(r); });
   await run('Insert a Table', { rows: '2', cols: '3' });
   const p = await page.evaluate(() => { const a = obj_editor._iframe.getBoundingClientRect(), b = obj_editor.getDocument().querySelector('td').getBoundingClientRect(); return [a.left + b.left + 4, a.top + b.top + 4]; });
   await page.mouse.click(p[0], p[1], { button: 'right' });
@@ -45,7 +46,8 @@ test('insert a link, a 2x3 table (then edit a cell), an image, a character and a
   await run('Insert a special character', {}, '#chars span >> nth=8');
   await run('Insert Icon', {}, '#icons span >> nth=0');
   const h = await html();
-  assert.match(h, /<a href="http:\/\/example\.com" title="Ex">world<\/a>/);
+  assert.match(h, /<a href="http:\/\/example\.com" title="Ex">world<\/a><\/b>!<\/p><table/);
+  assert.doesNotMatch(h, /<p><\/p>/);
   assert.deepEqual(await page.evaluate(() => { const t = obj_editor.getDocument().querySelector('table'); return [t.rows.length, t.rows[1].cells.length, t.rows[0].cells[0].style.width]; }), [2, 3, '50px']);
   assert.match(h, /<img src="\/i\.gif" alt="pic">©<img src="\/ed_icons\/\w+\/\w+\.gif">/);
   await open('T.aspx');

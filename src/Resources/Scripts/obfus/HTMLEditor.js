@@ -601,8 +601,9 @@ P._popup=function(name,mod,A){
 };
 function ins(s,e){var d=s.getDocument(),r,b,x,B=/^(DIV|FORM|TABLE)$/.test(e.tagName);s._restoreSel();s._savedRange=null;s._undoSave();r=s.getRange();
  if(!r)d.body.appendChild(e);else{r.deleteContents();for(b=r.startContainer;B&&b!=d.body&&!/^(P|H\d|PRE|ADDRESS)$/.test(b.nodeName);)b=b.parentNode;
- if(!B||b==d.body)r.insertNode(e);else{x=d.createRange();x.setStart(r.startContainer,r.startOffset);x.setEndAfter(b);b.parentNode.insertBefore(e,b.nextSibling);b.parentNode.insertBefore(x.extractContents(),e.nextSibling)}
+ if(!B||b==d.body)r.insertNode(e);else{x=d.createRange();x.setStart(r.startContainer,r.startOffset);x.setEndAfter(b);b.parentNode.insertBefore(e,b.nextSibling);x=x.extractContents();if(!blank(x))b.parentNode.insertBefore(x,e.nextSibling);if(blank(b))b.parentNode.removeChild(b)}
  r=d.createRange();r.setStartAfter(e);s._select(r)}s._upd()}
+function blank(n){return !n.textContent&&!n.querySelector('img,embed,object,iframe,input,select,textarea')}
 P._selEl=function(t,up){var e=this.getSelectedElement();while(up&&e&&e.tagName!=t&&e.parentNode)e=e.parentNode;return e&&e.tagName==t?e:null};
 function cmd(pg,mod,tag,up,test,type){return function(e){
  if(!(e&&e.ownerDocument==this.getDocument()))e=this._selEl(tag,up);if(e&&test&&!test(e))e=null;
