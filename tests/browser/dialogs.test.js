@@ -11,6 +11,7 @@ async function open(p) {
   await page.goto(s.url + p);
   await page.waitForFunction(() => window.obj_editor && obj_editor.isActivated);
 }
+const endOfParagraph = () => page.evaluate(() => { const t = obj_editor.getDocument().querySelector('p').lastChild, r = t.ownerDocument.createRange(); r.setStart(t, t.length); obj_editor._select(r); });
 async function run(title, fields, pick) {
   await page.click(`[title="${title}"]`);
   for (const k in fields) await dlg().locator('#' + k).fill(fields[k]);
@@ -31,11 +32,11 @@ before(async () => {
 });
 after(async () => { await s.stop(); fs.rmSync(d, { recursive: true }); });
 
-test('insert a link, a 2x3 table (then edit a cell), an image, a character and an icon; disabled fields are not offered', async () => {
+test('insert a link, a 2x3 table (then edit a cell), an image, a character, an icon and plain text; disabled fields are not offered', async () => {
   await open('Default.aspx');
   await page.evaluate(() => { const d = obj_editor.getDocument(), r = d.createRange(); r.selectNodeContents(d.querySelector('b')); obj_editor._select(r); });
   await run('Create Link', { url: 'example.com', tooltip: 'Ex' });
-  await page.evaluate(() => { const t = obj_editor.getDocument().querySelector('p').lastChild, r = t.ownerDocument.createRange(); r.setStart(t, t.length); obj_editor._select(r); });
+  await endOfParagraph();
   await run('Insert a Table', { rows: '2', cols: '3' });
   const p = await page.evaluate(() => { const a = obj_editor._iframe.getBoundingClientRect(), b = obj_editor.getDocument().querySelector('td').getBoundingClientRect(); return [a.left + b.left + 4, a.top + b.top + 4]; });
   await page.mouse.click(p[0], p[1], { button: 'right' });
@@ -45,8 +46,10 @@ test('insert a link, a 2x3 table (then edit a cell), an image, a character and a
   await run('Insert Image', { src: '/i.gif', alt: 'pic' });
   await run('Insert a special character', {}, '#chars span >> nth=8');
   await run('Insert Icon', {}, '#icons span >> nth=0');
+  await endOfParagraph();
+  await run('Paste Plain Text', { text: 'one\ntwo' });
   const h = await html();
-  assert.match(h, /<a href="http:\/\/example\.com" title="Ex">world<\/a><\/b>!<\/p><table/);
+  assert.match(h, /<a href="http:\/\/example\.com" title="Ex">world<\/a><\/b>!one<br>two<\/p><table/);
   assert.doesNotMatch(h, /<p><\/p>/);
   assert.deepEqual(await page.evaluate(() => { const t = obj_editor.getDocument().querySelector('table'); return [t.rows.length, t.rows[1].cells.length, t.rows[0].cells[0].style.width]; }), [2, 3, '50px']);
   assert.match(h, /<img src="\/i\.gif" alt="pic">©<img src="\/ed_icons\/\w+\/\w+\.gif">/);
