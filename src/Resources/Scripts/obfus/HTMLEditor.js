@@ -534,12 +534,6 @@ function oboutGetEditor(id) { return HTMLEditor._all[id] || window['obj_' + id] 
 	P.decreaseHeight = function () { this._height(-50); };
 })(HTMLEditor.prototype);
 
-// For the dialogs section: context-menu fns and checks are called as fn(editor, element); built-in items go into
-// HTMLEditor._defMenu as [TAG, fn, name, separatorBefore, true, check or null, true, name] (each editor copies it, and
-// _context_menu_loc sets the titles by name). foreColorValue()/backColorValue() give the colours at the caret (the text
-// indicator); keep the last chosen ones in _foreColor/_backColor. Module texts: this._loadModule(name, cb), URLs: this._modUrl(name),
-// names as in HTMLEditor._names. Placeholders match HTMLEditor.placeHolderSel. isPopup() above answers false until replaced.
-// ==== dialogs: begin ====
 // A dialog is an overlay holding an iframe: its page is _modUrl(name), or <FolderScript>/<name>.aspx when that is ""
 // (a site's page needs only the markup, with the ids its module lists at its top); its module (_<name>.html) then runs
 // in it. The page's window gets: E (editor), A (args: el = element edited or null, cb, ...), $(id), off(ids..) hides
@@ -550,88 +544,481 @@ function oboutGetEditor(id) { return HTMLEditor._all[id] || window['obj_' + id] 
 // list(url,isImage). Buttons #ok (calls onOk(); false keeps it open) and #cancel are added when the page has no
 // #cancel; init() runs when defined. Commands take an editor element (context menu) or look at the selection;
 // customPopup(url, title) opens a site page in __customPopup (it may call parent.done(html)).
-(function(P){
-P.isPopup=function(){return !!(this._pops&&this._pops.length)};
-P.closePopup=function(){var o=this._pops.pop();if(o)o.parentNode.removeChild(o);if(!this._pops.length){if(this._savedRange)this._restoreSel();this._savedRange=null;if(this.popupClosed)this.popupClosed()}};
-P._popup=function(name,mod,A){
- var s=this,d=document,o=d.createElement('div'),i,f,n=mod?2:1,
-  u=s._modUrl(name)||s._field('FolderScript').value+'/'+name+'.aspx';
- if(!s._pops)s._pops=[];if(!s._pops.length)s._saveSel();s._pops.push(o);
- o.style.cssText='position:fixed;left:0;top:0;right:0;bottom:0;z-index:10000;background:rgba(0,0,0,.2)';
- o.innerHTML='<div style="position:absolute;left:50%;top:50%;transform:translate(-50%,-50%);background:#f0f0f0;border:1px solid #666;box-shadow:2px 2px 8px #666"><div style="background:#0a246a;color:#fff;font:bold 12px sans-serif;padding:3px 6px"><b style="float:right;cursor:pointer">&times;</b><span></span></div><iframe frameborder=0 style="display:block;width:900px;height:0"></iframe></div>';
- i=o.getElementsByTagName('span')[0];i.appendChild(d.createTextNode(A.title||s._popupTitle(name,!!A.el)));
- i.previousSibling.onclick=function(){s.closePopup()};
- d.body.appendChild(o);f=o.getElementsByTagName('iframe')[0];
- if(mod)s._loadModule(mod,function(t){mod=t.replace(/^[\s\S]*?<script[^>]*>|<\/script>\s*$/g,'');go()});
- f.onload=function(){var w=f.contentWindow,D=w.document,l=D.createElement('link');l.rel='stylesheet';l.href=s._images[12];
-  l.onload=l.onerror=go;D.getElementsByTagName('head')[0].appendChild(l)};
- f.src=u;
- function go(){if(--n)return;var w=f.contentWindow,D=w.document,B=D.body,b,$=w.$=function(i){return D.getElementById(i)};
-  w.E=s;w.A=A;w.cur=null;
-  w.off=function(){for(var i=0,e,t;i<arguments.length;i++)if(e=t=$(arguments[i])){if(e.type=='button')t=0;while(t&&t.tagName!='TD')t=t.parentElement;
-   if(t){e=t;if(t.previousElementSibling)t.previousElementSibling.style.display='none'}e.style.display='none'}};
-  w.en=function(O,m){if(O)for(var k in m)if(O[k]===false)w.off(m[k])};
-  w.fill=function(O){for(var k in O){var e=$(k);if(e)if(e.type=='checkbox')e.checked=!!O[k];else e.value=O[k]==null?'':O[k]}};
-  w.val=function(i){var e=$(i);return e.type=='checkbox'?e.checked:e.value.replace(/^\s+|\s+$/g,'')};
-  w.el=function(t){if(A.el){s._undoSave();return A.el}return s.getDocument().createElement(t)};
-  w.put=function(e){if(!A.el)ins(s,e)};
-  w.at=function(e,a,v){if(v===''||v==null||v===false)e.removeAttribute(a);else e.setAttribute(a,v===true?a:v)};
-  w.attrs=function(e,N,set){for(var i=0;i<N.length;i++)if(set)w.at(e,N[i],w.val(N[i]));else{var O={};O[N[i]]=$(N[i]).type=='checkbox'?e.hasAttribute(N[i]):e.getAttribute(N[i]);w.fill(O)}};
-  w.px=function(v){return /^\d+$/.test(v)?v+'px':v};
-  w.styles=function(st,m,set){for(var k in m)if(set)st[m[k]]=w.px(w.val(k));else $(k).value=st[m[k]]};
-  w.esc=function(t){return String(t).replace(/&/g,'&amp;').replace(/</g,'&lt;').replace(/>/g,'&gt;').replace(/"/g,'&quot;')};
-  w.selHTML=function(){var r=s._savedRange,e=s.getDocument().createElement('div');if(!r||r.collapsed)return '';e.appendChild(r.cloneContents());return e.innerHTML};
-  w.path=function(p){var a=d.createElement('a');a.href=p;return a.pathname+a.search};
-  w.color=function(i){s._popup('__color','_selectColor',{v:$(i).value,cb:function(c){$(i).value=c}})};
-  w.browse=function(k,i){s._popup('__'+k+'Brows','_'+k+'Brows',{cb:function(u){$(i).value=u;if($(i).onchange)$(i).onchange()}})};
-  w.bg=function(i,O){O.url=w.val(i);s._popup('__bgImage_pr','_bgImageProperties',{bg:O,cb:function(){$(i).value=O.url}})};
-  w.bgGet=function(st){st=st||{};return {url:(st.backgroundImage||'').replace(/^url\(["']?|["']?\)$/g,''),repeat:st.backgroundRepeat||'',attachment:st.backgroundAttachment||'',position:st.backgroundPosition||''}};
-  w.bgSet=function(st,O){st.backgroundImage=O.url?'url("'+O.url+'")':'';st.backgroundRepeat=O.repeat;st.backgroundAttachment=O.attachment;st.backgroundPosition=O.position};
-  w.item=function(h){var e=D.createElement('span');e.innerHTML=h;e.style.cssText='display:inline-block;min-width:20px;min-height:16px;text-align:center;border:1px solid #ccc;margin:1px;padding:2px;cursor:pointer;background:#fff';
-   e.onclick=function(){if(w.cur)w.cur.style.borderColor='#ccc';(w.cur=e).style.borderColor='#00f'};e.ondblclick=function(){e.onclick();$('ok').click()};return e};
-  w.list=function(u,img){var x=new XMLHttpRequest();x.open('GET',u);x.responseType='document';x.onload=function(){var a=x.response.querySelectorAll('a[href],img[src]'),i,h,e;
-   for(i=0;i<a.length;i++){h=w.path(a[i].href||a[i].src);e=w.item(img?'<img src="'+w.esc(h)+'" style="max-width:80px;max-height:80px">':w.esc(h));e.title=h;e.u=h;if(!img)e.style.display='block';$('list').appendChild(e)}};x.send();
-   w.onOk=function(){if(!w.cur)return false;A.cb(w.cur.u)}};
-  if(!$('cancel'))B.insertAdjacentHTML('beforeend','<p style="text-align:right"><input type=button id=ok value=OK> <input type=button id=cancel value=Cancel></p>');
-  $('cancel').onclick=function(){s.closePopup()};
-  if(b=$('ok'))b.onclick=function(){if(w.onOk()!==false)s.closePopup()};
-  if(mod){b=D.createElement('script');b.text=mod;B.appendChild(b)}
-  if(w.init)w.init();
-  f.style.width=B.offsetWidth+'px';f.style.height=B.offsetHeight+'px'}
-};
-function ins(s,e){var d=s.getDocument(),r,b,x,B=/^(DIV|FORM|TABLE)$/.test(e.tagName);s._restoreSel();s._savedRange=null;s._undoSave();r=s.getRange();
- if(!r)d.body.appendChild(e);else{r.deleteContents();for(b=r.startContainer;B&&b!=d.body&&!/^(P|H\d|PRE|ADDRESS)$/.test(b.nodeName);)b=b.parentNode;
- if(!B||b==d.body)r.insertNode(e);else{x=d.createRange();x.setStart(r.startContainer,r.startOffset);x.setEndAfter(b);b.parentNode.insertBefore(e,b.nextSibling);x=x.extractContents();if(!blank(x))b.parentNode.insertBefore(x,e.nextSibling);if(blank(b))b.parentNode.removeChild(b)}
- r=d.createRange();r.setStartAfter(e);s._select(r)}s._upd()}
-function blank(n){return !n.textContent&&!n.querySelector('img,embed,object,iframe,input,select,textarea')}
-P._selEl=function(t,up){var e=this.getSelectedElement();while(up&&e&&e.tagName!=t&&e.parentNode)e=e.parentNode;return e&&e.tagName==t?e:null};
-function cmd(pg,mod,tag,up,test,type){return function(e){
- if(!(e&&e.ownerDocument==this.getDocument()))e=this._selEl(tag,up);if(e&&test&&!test(e))e=null;
- this._popup('__'+pg,mod&&'_'+mod,{el:e,type:type})}}
-function fl(e){return /flash/i.test(e.type)}
-function lk(e){return e.hasAttribute('href')}
-function an(e){return !lk(e)&&e.name}
-function ph(e){return /(^| )ed_placeholder( |$)/.test(e.className)}
-var C={createLink:['url_link','urlProperties','A',1,lk],insertTable:['table','tableProperties','TABLE'],cellProperties:['cell','cellProperties','TD',1],
- insertIMG:['image_pr','imageProperties','IMG'],insertFlash:['flash_pr','flashProperties','EMBED',0,fl],insertMedia:['media_pr','mediaProperties','EMBED',0,function(e){return !fl(e)}],
- insertDiv:['div',0,'DIV'],insertForm:['form',0,'FORM'],insertAnchor:['anchor','insertAnchor','A',1,an],insertPlaceHolder:['placeHolder','insertPlaceHolder','SPAN',1,ph],
- insertIcon:['icons','insertIcon'],insertSpec:['spec','insertSpec'],pasteText:['PastePlain','mozPastePlain'],spellCheck:['spellCheck','spellCheck'],inputProperties:['input',0,'INPUT']},k;
-'CheckBox Radio TextBox Password Hidden Button Submit Reset'.replace(/\w+/g,function(t){var y=t=='TextBox'?'text':t.toLowerCase();C['insert'+t]=['input',0,'INPUT',0,function(e){return e.type==y},y]});
-for(k in C)P[k]=cmd.apply(null,C[k]);
-function nr(r){var n=r.cloneNode(true),i;for(i=0;i<n.cells.length;i++)n.cells[i].innerHTML='&nbsp;';return n}
-function col(t,x,a){for(var i=0,r;r=t.rows[i];i++)if(a<2)r.insertCell(Math.min(x+a,r.cells.length)).innerHTML='&nbsp;';else if(r.cells[x])r.deleteCell(x)}
-function tb(f){return function(o,e){var r=e.parentNode,t=r;while(t.tagName!='TABLE')t=t.parentNode;o._undoSave();f(r,t,e.cellIndex)}}
-function mi(n,t,f,c,s){HTMLEditor._defMenu.push([t,f,n,s,true,c?function(o,e){return c(e)}:null,true,n])}
-function pr(n,t,m,c){mi(n,t,function(o,e){o[m](e)},c,1)}
-pr('linkProperties','A','createLink',lk);mi('removeLink','A',function(o,e){o._undoSave();while(e.firstChild)e.parentNode.insertBefore(e.firstChild,e);e.parentNode.removeChild(e)},lk);
-pr('anchorProperties','A','insertAnchor',an);pr('imageProperties','IMG','insertIMG');pr('flashProperties','EMBED','insertFlash',fl);pr('mediaProperties','EMBED','insertMedia',function(e){return !fl(e)});
-pr('placeHolderProperties','SPAN','insertPlaceHolder',ph);pr('divProperties','DIV','insertDiv');pr('formProperties','FORM','insertForm');pr('inputProperties','INPUT','inputProperties');
-pr('tableProperties','TABLE','insertTable');pr('cellProperties','TD','cellProperties');
-mi('insertRowBefore','TD',tb(function(r){r.parentNode.insertBefore(nr(r),r)}),0,1);mi('insertRowAfter','TD',tb(function(r){r.parentNode.insertBefore(nr(r),r.nextSibling)}));
-mi('deleteRow','TD',tb(function(r){r.parentNode.removeChild(r)}));
-mi('insertColumnBefore','TD',tb(function(r,t,x){col(t,x,0)}));mi('insertColumnAfter','TD',tb(function(r,t,x){col(t,x,1)}));mi('deleteColumn','TD',tb(function(r,t,x){col(t,x,2)}));
-P.customPopup=function(url,title){this._popup('__customPopup','_customPopup',{url:url,title:title})};
-function clr(c,v){return function(){var s=this;s._popup('__color','_selectColor',{v:s[v],cb:function(x){s[v]=x;s._restoreSel();s._undoSave();s.getDocument().execCommand(c,false,x)}})}}
-P.foreColor=clr('foreColor','_foreColor');P.backColor=clr('hiliteColor','_backColor');
-})(HTMLEditor.prototype);
-// ==== dialogs: end ====
+(function () {
+	var inputNames = ['CheckBox', 'Radio', 'TextBox', 'Password', 'Hidden', 'Button', 'Submit', 'Reset'], i;
+
+	HTMLEditor.prototype.isPopup = function () {
+		return !!(this._pops && this._pops.length);
+	};
+
+	HTMLEditor.prototype.closePopup = function () {
+		var overlay = this._pops.pop();
+		if (overlay) overlay.parentNode.removeChild(overlay);
+		if (!this._pops.length) {
+			if (this._savedRange) this._restoreSel();
+			this._savedRange = null;
+			if (this.popupClosed) this.popupClosed();
+		}
+	};
+
+	HTMLEditor.prototype._popup = function (name, module, args) {
+		var editor = this, overlay = document.createElement('div'), caption, frame, waiting = module ? 2 : 1,
+			url = editor._modUrl(name) || editor._field('FolderScript').value + '/' + name + '.aspx';
+		if (!editor._pops) editor._pops = [];
+		if (!editor._pops.length) editor._saveSel();
+		editor._pops.push(overlay);
+		overlay.style.cssText = 'position:fixed;left:0;top:0;right:0;bottom:0;z-index:10000;background:rgba(0,0,0,.2)';
+		overlay.innerHTML = '<div style="position:absolute;left:50%;top:50%;transform:translate(-50%,-50%);' +
+			'background:#f0f0f0;border:1px solid #666;box-shadow:2px 2px 8px #666">' +
+			'<div style="background:#0a246a;color:#fff;font:bold 12px sans-serif;padding:3px 6px">' +
+			'<b style="float:right;cursor:pointer">&times;</b><span></span></div>' +
+			'<iframe frameborder=0 style="display:block;width:900px;height:0"></iframe></div>';
+		caption = overlay.getElementsByTagName('span')[0];
+		caption.appendChild(document.createTextNode(args.title || editor._popupTitle(name, !!args.el)));
+		caption.previousSibling.onclick = function () {
+			editor.closePopup();
+		};
+		document.body.appendChild(overlay);
+		frame = overlay.getElementsByTagName('iframe')[0];
+		if (module) {
+			editor._loadModule(module, function (text) {
+				module = text.replace(/^[\s\S]*?<script[^>]*>|<\/script>\s*$/g, '');
+				start();
+			});
+		}
+		frame.onload = function () {
+			var pageDocument = frame.contentWindow.document, styleSheet = pageDocument.createElement('link');
+			styleSheet.rel = 'stylesheet';
+			styleSheet.href = editor._images[12];
+			styleSheet.onload = styleSheet.onerror = start;
+			pageDocument.getElementsByTagName('head')[0].appendChild(styleSheet);
+		};
+		frame.src = url;
+
+		// Runs once the page, its style sheet and the module text are all there.
+		function start() {
+			var dialogWindow = frame.contentWindow, pageDocument = dialogWindow.document, body = pageDocument.body, okButton, script;
+			if (--waiting) return;
+			addPageHelpers(editor, dialogWindow, args);
+			if (!dialogWindow.$('cancel')) {
+				body.insertAdjacentHTML('beforeend', '<p style="text-align:right">' +
+					'<input type=button id=ok value=OK> <input type=button id=cancel value=Cancel></p>');
+			}
+			dialogWindow.$('cancel').onclick = function () {
+				editor.closePopup();
+			};
+			okButton = dialogWindow.$('ok');
+			if (okButton) {
+				okButton.onclick = function () {
+					if (dialogWindow.onOk() !== false) editor.closePopup();
+				};
+			}
+			if (module) {
+				script = pageDocument.createElement('script');
+				script.text = module;
+				body.appendChild(script);
+			}
+			if (dialogWindow.init) dialogWindow.init();
+			frame.style.width = body.offsetWidth + 'px';
+			frame.style.height = body.offsetHeight + 'px';
+		}
+	};
+
+	HTMLEditor.prototype._selEl = function (tag, searchUp) {
+		var element = this.getSelectedElement();
+		while (searchUp && element && element.tagName != tag && element.parentNode) {
+			element = element.parentNode;
+		}
+		return element && element.tagName == tag ? element : null;
+	};
+
+	HTMLEditor.prototype.createLink = dialogCommand('url_link', 'urlProperties', 'A', true, isLink);
+	HTMLEditor.prototype.insertTable = dialogCommand('table', 'tableProperties', 'TABLE');
+	HTMLEditor.prototype.cellProperties = dialogCommand('cell', 'cellProperties', 'TD', true);
+	HTMLEditor.prototype.insertIMG = dialogCommand('image_pr', 'imageProperties', 'IMG');
+	HTMLEditor.prototype.insertFlash = dialogCommand('flash_pr', 'flashProperties', 'EMBED', false, isFlash);
+	HTMLEditor.prototype.insertMedia = dialogCommand('media_pr', 'mediaProperties', 'EMBED', false, isMedia);
+	HTMLEditor.prototype.insertDiv = dialogCommand('div', null, 'DIV');
+	HTMLEditor.prototype.insertForm = dialogCommand('form', null, 'FORM');
+	HTMLEditor.prototype.insertAnchor = dialogCommand('anchor', 'insertAnchor', 'A', true, isAnchor);
+	HTMLEditor.prototype.insertPlaceHolder = dialogCommand('placeHolder', 'insertPlaceHolder', 'SPAN', true, isPlaceHolder);
+	HTMLEditor.prototype.insertIcon = dialogCommand('icons', 'insertIcon');
+	HTMLEditor.prototype.insertSpec = dialogCommand('spec', 'insertSpec');
+	HTMLEditor.prototype.pasteText = dialogCommand('PastePlain', 'mozPastePlain');
+	HTMLEditor.prototype.spellCheck = dialogCommand('spellCheck', 'spellCheck');
+	HTMLEditor.prototype.inputProperties = dialogCommand('input', null, 'INPUT');
+	for (i = 0; i < inputNames.length; i++) {
+		addInputCommand(inputNames[i]);
+	}
+
+	HTMLEditor.prototype.customPopup = function (url, title) {
+		this._popup('__customPopup', '_customPopup', { url: url, title: title });
+	};
+
+	HTMLEditor.prototype.foreColor = colorCommand('foreColor', '_foreColor');
+	HTMLEditor.prototype.backColor = colorCommand('hiliteColor', '_backColor');
+
+	addPropertiesItem('linkProperties', 'A', 'createLink', isLink);
+	addMenuItem('removeLink', 'A', removeLink, isLink, false);
+	addPropertiesItem('anchorProperties', 'A', 'insertAnchor', isAnchor);
+	addPropertiesItem('imageProperties', 'IMG', 'insertIMG');
+	addPropertiesItem('flashProperties', 'EMBED', 'insertFlash', isFlash);
+	addPropertiesItem('mediaProperties', 'EMBED', 'insertMedia', isMedia);
+	addPropertiesItem('placeHolderProperties', 'SPAN', 'insertPlaceHolder', isPlaceHolder);
+	addPropertiesItem('divProperties', 'DIV', 'insertDiv');
+	addPropertiesItem('formProperties', 'FORM', 'insertForm');
+	addPropertiesItem('inputProperties', 'INPUT', 'inputProperties');
+	addPropertiesItem('tableProperties', 'TABLE', 'insertTable');
+	addPropertiesItem('cellProperties', 'TD', 'cellProperties');
+	addMenuItem('insertRowBefore', 'TD', tableCommand(function (row) {
+		row.parentNode.insertBefore(emptyRowLike(row), row);
+	}), null, true);
+	addMenuItem('insertRowAfter', 'TD', tableCommand(function (row) {
+		row.parentNode.insertBefore(emptyRowLike(row), row.nextSibling);
+	}), null, false);
+	addMenuItem('deleteRow', 'TD', tableCommand(function (row) {
+		row.parentNode.removeChild(row);
+	}), null, false);
+	addMenuItem('insertColumnBefore', 'TD', tableCommand(function (row, table, cellIndex) {
+		changeColumns(table, cellIndex, 'insertBefore');
+	}), null, false);
+	addMenuItem('insertColumnAfter', 'TD', tableCommand(function (row, table, cellIndex) {
+		changeColumns(table, cellIndex, 'insertAfter');
+	}), null, false);
+	addMenuItem('deleteColumn', 'TD', tableCommand(function (row, table, cellIndex) {
+		changeColumns(table, cellIndex, 'delete');
+	}), null, false);
+
+	// The helpers a dialog page calls (see the comment above).
+	function addPageHelpers(editor, dialogWindow, args) {
+		var pageDocument = dialogWindow.document;
+
+		function byId(id) {
+			return pageDocument.getElementById(id);
+		}
+
+		dialogWindow.$ = byId;
+		dialogWindow.E = editor;
+		dialogWindow.A = args;
+		dialogWindow.cur = null;
+		dialogWindow.off = function () {
+			var i, field, cell;
+			for (i = 0; i < arguments.length; i++) {
+				field = cell = byId(arguments[i]);
+				if (!field) continue;
+				if (field.type == 'button') cell = null;
+				while (cell && cell.tagName != 'TD') {
+					cell = cell.parentElement;
+				}
+				if (cell) {
+					field = cell;
+					if (cell.previousElementSibling) cell.previousElementSibling.style.display = 'none';
+				}
+				field.style.display = 'none';
+			}
+		};
+		dialogWindow.en = function (enabled, fields) {
+			var key;
+			if (!enabled) return;
+			for (key in fields) {
+				if (enabled[key] === false) dialogWindow.off(fields[key]);
+			}
+		};
+		dialogWindow.fill = function (values) {
+			var id, field;
+			for (id in values) {
+				field = byId(id);
+				if (!field) continue;
+				if (field.type == 'checkbox') {
+					field.checked = !!values[id];
+				} else {
+					field.value = values[id] == null ? '' : values[id];
+				}
+			}
+		};
+		dialogWindow.val = function (id) {
+			var field = byId(id);
+			return field.type == 'checkbox' ? field.checked : field.value.replace(/^\s+|\s+$/g, '');
+		};
+		dialogWindow.el = function (tag) {
+			if (args.el) {
+				editor._undoSave();
+				return args.el;
+			}
+			return editor.getDocument().createElement(tag);
+		};
+		dialogWindow.put = function (element) {
+			if (!args.el) insertElement(editor, element);
+		};
+		dialogWindow.at = function (element, attribute, value) {
+			if (value === '' || value == null || value === false) {
+				element.removeAttribute(attribute);
+			} else {
+				element.setAttribute(attribute, value === true ? attribute : value);
+			}
+		};
+		dialogWindow.attrs = function (element, ids, set) {
+			var i, values;
+			for (i = 0; i < ids.length; i++) {
+				if (set) {
+					dialogWindow.at(element, ids[i], dialogWindow.val(ids[i]));
+				} else {
+					values = {};
+					values[ids[i]] = byId(ids[i]).type == 'checkbox' ? element.hasAttribute(ids[i]) : element.getAttribute(ids[i]);
+					dialogWindow.fill(values);
+				}
+			}
+		};
+		dialogWindow.px = function (value) {
+			return /^\d+$/.test(value) ? value + 'px' : value;
+		};
+		dialogWindow.styles = function (style, properties, set) {
+			var id;
+			for (id in properties) {
+				if (set) {
+					style[properties[id]] = dialogWindow.px(dialogWindow.val(id));
+				} else {
+					byId(id).value = style[properties[id]];
+				}
+			}
+		};
+		dialogWindow.esc = function (text) {
+			return String(text).replace(/&/g, '&amp;').replace(/</g, '&lt;').replace(/>/g, '&gt;').replace(/"/g, '&quot;');
+		};
+		dialogWindow.selHTML = function () {
+			var range = editor._savedRange, holder = editor.getDocument().createElement('div');
+			if (!range || range.collapsed) return '';
+			holder.appendChild(range.cloneContents());
+			return holder.innerHTML;
+		};
+		dialogWindow.path = function (url) {
+			var link = document.createElement('a');
+			link.href = url;
+			return link.pathname + link.search;
+		};
+		dialogWindow.color = function (id) {
+			editor._popup('__color', '_selectColor', {
+				v: byId(id).value,
+				cb: function (color) {
+					byId(id).value = color;
+				}
+			});
+		};
+		dialogWindow.browse = function (kind, id) {
+			editor._popup('__' + kind + 'Brows', '_' + kind + 'Brows', {
+				cb: function (url) {
+					byId(id).value = url;
+					if (byId(id).onchange) byId(id).onchange();
+				}
+			});
+		};
+		dialogWindow.bg = function (id, background) {
+			background.url = dialogWindow.val(id);
+			editor._popup('__bgImage_pr', '_bgImageProperties', {
+				bg: background,
+				cb: function () {
+					byId(id).value = background.url;
+				}
+			});
+		};
+		dialogWindow.bgGet = function (style) {
+			style = style || {};
+			return {
+				url: (style.backgroundImage || '').replace(/^url\(["']?|["']?\)$/g, ''),
+				repeat: style.backgroundRepeat || '',
+				attachment: style.backgroundAttachment || '',
+				position: style.backgroundPosition || ''
+			};
+		};
+		dialogWindow.bgSet = function (style, background) {
+			style.backgroundImage = background.url ? 'url("' + background.url + '")' : '';
+			style.backgroundRepeat = background.repeat;
+			style.backgroundAttachment = background.attachment;
+			style.backgroundPosition = background.position;
+		};
+		dialogWindow.item = function (html) {
+			var item = pageDocument.createElement('span');
+			item.innerHTML = html;
+			item.style.cssText = 'display:inline-block;min-width:20px;min-height:16px;text-align:center;' +
+				'border:1px solid #ccc;margin:1px;padding:2px;cursor:pointer;background:#fff';
+			item.onclick = function () {
+				if (dialogWindow.cur) dialogWindow.cur.style.borderColor = '#ccc';
+				dialogWindow.cur = item;
+				item.style.borderColor = '#00f';
+			};
+			item.ondblclick = function () {
+				item.onclick();
+				byId('ok').click();
+			};
+			return item;
+		};
+		dialogWindow.list = function (url, isImage) {
+			var request = new XMLHttpRequest();
+			request.open('GET', url);
+			request.responseType = 'document';
+			request.onload = function () {
+				var links = request.response.querySelectorAll('a[href],img[src]'), i, path, html, item;
+				for (i = 0; i < links.length; i++) {
+					path = dialogWindow.path(links[i].href || links[i].src);
+					html = isImage ? '<img src="' + dialogWindow.esc(path) + '" style="max-width:80px;max-height:80px">' : dialogWindow.esc(path);
+					item = dialogWindow.item(html);
+					item.title = path;
+					item.url = path;
+					if (!isImage) item.style.display = 'block';
+					byId('list').appendChild(item);
+				}
+			};
+			request.send();
+			dialogWindow.onOk = function () {
+				if (!dialogWindow.cur) return false;
+				args.cb(dialogWindow.cur.url);
+			};
+		};
+	}
+
+	// Puts a new element at the restored selection. A table, div or form goes between the two halves of the paragraph
+	// (or heading, pre, address) it is put in; a half left empty is dropped.
+	function insertElement(editor, element) {
+		var editorDocument = editor.getDocument(), range, block, tailRange, tail, isBlock = /^(DIV|FORM|TABLE)$/.test(element.tagName);
+		editor._restoreSel();
+		editor._savedRange = null;
+		editor._undoSave();
+		range = editor.getRange();
+		if (!range) {
+			editorDocument.body.appendChild(element);
+		} else {
+			range.deleteContents();
+			block = range.startContainer;
+			while (isBlock && block != editorDocument.body && !/^(P|H\d|PRE|ADDRESS)$/.test(block.nodeName)) {
+				block = block.parentNode;
+			}
+			if (!isBlock || block == editorDocument.body) {
+				range.insertNode(element);
+			} else {
+				tailRange = editorDocument.createRange();
+				tailRange.setStart(range.startContainer, range.startOffset);
+				tailRange.setEndAfter(block);
+				block.parentNode.insertBefore(element, block.nextSibling);
+				tail = tailRange.extractContents();
+				if (!isBlank(tail)) block.parentNode.insertBefore(tail, element.nextSibling);
+				if (isBlank(block)) block.parentNode.removeChild(block);
+			}
+			range = editorDocument.createRange();
+			range.setStartAfter(element);
+			editor._select(range);
+		}
+		editor._upd();
+	}
+
+	function isBlank(node) {
+		return !node.textContent && !node.querySelector('img,embed,object,iframe,input,select,textarea');
+	}
+
+	// A command opening the dialog page __<page> with the module _<module>, on the element given (from the context
+	// menu) or the <tag> selected (or around the selection when searchUp); check tells such an element from others.
+	function dialogCommand(page, module, tag, searchUp, check, inputType) {
+		return function (element) {
+			if (!(element && element.ownerDocument == this.getDocument())) {
+				element = this._selEl(tag, searchUp);
+			}
+			if (element && check && !check(element)) element = null;
+			this._popup('__' + page, module && '_' + module, { el: element, type: inputType });
+		};
+	}
+
+	function addInputCommand(name) {
+		var inputType = name == 'TextBox' ? 'text' : name.toLowerCase();
+		HTMLEditor.prototype['insert' + name] = dialogCommand('input', null, 'INPUT', false, function (input) {
+			return input.type == inputType;
+		}, inputType);
+	}
+
+	function isFlash(embed) {
+		return /flash/i.test(embed.type);
+	}
+
+	function isMedia(embed) {
+		return !isFlash(embed);
+	}
+
+	function isLink(link) {
+		return link.hasAttribute('href');
+	}
+
+	function isAnchor(link) {
+		return !isLink(link) && link.name;
+	}
+
+	function isPlaceHolder(span) {
+		return /(^| )ed_placeholder( |$)/.test(span.className);
+	}
+
+	// A command picking a colour in __color: the one last chosen (kept in the editor's property) is offered first.
+	function colorCommand(command, lastColorProperty) {
+		return function () {
+			var editor = this;
+			editor._popup('__color', '_selectColor', {
+				v: editor[lastColorProperty],
+				cb: function (color) {
+					editor[lastColorProperty] = color;
+					editor._restoreSel();
+					editor._undoSave();
+					editor.getDocument().execCommand(command, false, color);
+				}
+			});
+		};
+	}
+
+	function addMenuItem(name, tag, command, check, separatorBefore) {
+		HTMLEditor._defMenu.push([tag, command, name, separatorBefore, true, check ? function (editor, element) {
+			return check(element);
+		} : null, true, name]);
+	}
+
+	function addPropertiesItem(name, tag, method, check) {
+		addMenuItem(name, tag, function (editor, element) {
+			editor[method](element);
+		}, check, true);
+	}
+
+	function removeLink(editor, link) {
+		editor._undoSave();
+		while (link.firstChild) {
+			link.parentNode.insertBefore(link.firstChild, link);
+		}
+		link.parentNode.removeChild(link);
+	}
+
+	function emptyRowLike(row) {
+		var newRow = row.cloneNode(true), i;
+		for (i = 0; i < newRow.cells.length; i++) {
+			newRow.cells[i].innerHTML = '&nbsp;';
+		}
+		return newRow;
+	}
+
+	// change: 'insertBefore' or 'insertAfter' the column of cellIndex, or 'delete' it.
+	function changeColumns(table, cellIndex, change) {
+		var i, row;
+		for (i = 0; i < table.rows.length; i++) {
+			row = table.rows[i];
+			if (change == 'delete') {
+				if (row.cells[cellIndex]) row.deleteCell(cellIndex);
+			} else {
+				row.insertCell(Math.min(cellIndex + (change == 'insertAfter' ? 1 : 0), row.cells.length)).innerHTML = '&nbsp;';
+			}
+		}
+	}
+
+	// A context-menu command on a cell: change(row, table, cellIndex) after an undo step.
+	function tableCommand(change) {
+		return function (editor, cell) {
+			var row = cell.parentNode, table = row;
+			while (table.tagName != 'TABLE') {
+				table = table.parentNode;
+			}
+			editor._undoSave();
+			change(row, table, cell.cellIndex);
+		};
+	}
+})();
