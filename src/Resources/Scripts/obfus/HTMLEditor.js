@@ -729,8 +729,8 @@ function oboutGetEditor(id) {
 	}
 
 	// Fills the hidden fields before the form posts: submitButton comes from the editor's Submit button, fullPostBack
-	// from another editor's Submit or Cancel; with neither, the form's own submit runs it. Outside the UpdatePanel of
-	// a partial postback, AjaxCurrentContent false posts the content the page was served with.
+	// from a Submit or Cancel that posts the whole form; with neither, the form's own submit runs it. Outside the
+	// UpdatePanel of a partial postback, AjaxCurrentContent false posts the content the page was served with.
 	HTMLEditor.prototype.__submit = function (submitButton, fullPostBack) {
 		var editor = this;
 		var orgField, postCurrent, html, field, mainDiv;
