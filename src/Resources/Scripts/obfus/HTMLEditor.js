@@ -84,14 +84,6 @@ function oboutGetEditor(id) {
 		return html.replace(/&/g, '&amp;').replace(/"/g, '&quot;').replace(/</g, '&lt;').replace(/>/g, '&gt;');
 	}
 
-	function unwrap(element) {
-		var parent = element.parentNode;
-		while (element.firstChild) {
-			parent.insertBefore(element.firstChild, element);
-		}
-		parent.removeChild(element);
-	}
-
 	function nodeLength(node) {
 		return node.nodeType == 3 ? node.length : node.childNodes.length;
 	}
@@ -184,6 +176,15 @@ function oboutGetEditor(id) {
 		if (node == range.endContainer && child && child.nodeType == 1 && range.endOffset - range.startOffset == 1) return child;
 		node = range.commonAncestorContainer;
 		return node.nodeType == 1 ? node : node.parentNode;
+	};
+
+	// Puts the children of element in its place.
+	HTMLEditor.prototype._unwrap = function (element) {
+		var parent = element.parentNode;
+		while (element.firstChild) {
+			parent.insertBefore(element.firstChild, element);
+		}
+		parent.removeChild(element);
 	};
 
 	HTMLEditor.prototype._saveSel = function () {
@@ -1073,7 +1074,7 @@ function oboutGetEditor(id) {
 			element.style[property] = '';
 			element.removeAttribute(attribute);
 			if (!element.getAttribute('style')) element.removeAttribute('style');
-			if (/^(SPAN|FONT)$/.test(element.tagName) && !element.attributes.length) unwrap(element);
+			if (/^(SPAN|FONT)$/.test(element.tagName) && !element.attributes.length) editor._unwrap(element);
 		}
 		if (editor._mode != 'html' || !range) return;
 		editor._undoSave();
@@ -1295,7 +1296,7 @@ function oboutGetEditor(id) {
 			if (element.getAttribute('contenteditable') == 'false') {
 				editor._undoSave();
 				element.removeAttribute('contenteditable');
-				if (!element.attributes.length) unwrap(element);
+				if (!element.attributes.length) editor._unwrap(element);
 				return editor._upd();
 			}
 		}
@@ -1881,10 +1882,7 @@ function oboutGetEditor(id) {
 
 	function removeLink(editor, link) {
 		editor._undoSave();
-		while (link.firstChild) {
-			link.parentNode.insertBefore(link.firstChild, link);
-		}
-		link.parentNode.removeChild(link);
+		editor._unwrap(link);
 	}
 
 	function emptyRowLike(row) {
