@@ -106,10 +106,11 @@ namespace DrameTec.Editor
 		{
       string ret;
       StreamReader sr;
-      // When getRealCSSPath returns CSSfile unchanged, the sheet is read from the site. Otherwise
+      // When getRealCSSPath returns CSSfile unchanged and it is no web address, the sheet is read
+      // from the site. Otherwise
       // the copy embedded in this assembly is used.
       string FileName = this.mainComponent.getRealCSSPath(CSSfile, "quickformat.css", "quickformat", "");
-      if (FileName == CSSfile && FileName.ToLower().IndexOf("http://") != 0)
+      if (FileName == CSSfile && FileName.ToLower().IndexOf("http://") != 0 && FileName.ToLower().IndexOf("https://") != 0)
 			{
 				sr = new StreamReader(System.Web.HttpContext.Current.Server.MapPath(CSSfile), System.Text.Encoding.ASCII);
 			}
@@ -137,7 +138,7 @@ namespace DrameTec.Editor
       string FileName = this.mainComponent.getRealCSSPath(CSSfile, "quickformat.css", "quickformat", "");
 			// Same source choice as getText. In design mode there is no HttpContext, so the
 			// designer helper maps the path instead.
-			if (FileName == CSSfile)
+			if (FileName == CSSfile && FileName.ToLower().IndexOf("http://") != 0 && FileName.ToLower().IndexOf("https://") != 0)
 			{
 				if (Design)
 				{
@@ -183,7 +184,7 @@ namespace DrameTec.Editor
 						if (addComment != false)
 						{
 							addComment = false;
-							if (comment.Length > 0) ret += "////" + comment.Trim() + "////";
+							if (comment.Length > 0) ret += " ////" + comment.Trim() + "////";
 							comment = "";
 						}
 					}
@@ -218,8 +219,10 @@ namespace DrameTec.Editor
 					if (text[a].ToString().Equals("{"))
 					{
 						// Everything up to the matching "}" is skipped. Nested braces are not
-						// counted, so the first "}" ends the skip.
+						// counted, so the first "}" ends the skip. The space left in its place ends
+						// the selector, as getClasses needs.
 						skipWithText = "}";
+						ret += " ";
 					}
 					else if (!text[a].ToString().Equals("\n") && !text[a].ToString().Equals("\r"))
 					{

@@ -4054,7 +4054,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
 
 	internal string getRealCSSPath(string path, string name, string subfolder, string param)
 	{
-        if(path.ToLower().IndexOf("http://") == 0)
+        if(path.ToLower().IndexOf("http://") == 0 || path.ToLower().IndexOf("https://") == 0)
         {
             return path + param;
         }
@@ -4080,7 +4080,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
 	internal string testPopupPath(string name)
 	{
 		string path = (PathPrefix.Length > 0 ? PathPrefix : "") + ScriptFolder + "/" + name + ".aspx";
-		if(path.ToLower().IndexOf("http://") == 0)
+		if(path.ToLower().IndexOf("http://") == 0 || path.ToLower().IndexOf("https://") == 0)
 		{
 			return "";
 		}
@@ -4127,7 +4127,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
 	}
 	internal bool testFilePath(string name)
 	{
-		if(name.ToLower().IndexOf("http://") == 0)
+		if(name.ToLower().IndexOf("http://") == 0 || name.ToLower().IndexOf("https://") == 0)
 		{
 			return true;
 		}

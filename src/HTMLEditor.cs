@@ -278,7 +278,7 @@ namespace DrameTec.Editor
 			string s;
 			StreamReader sr;
 			string path = mainComponent.getRealCSSPath(FolderStyle1 + "/special/editor.css", "editor.css", "special", "");
-			if ((path == FolderStyle1 + "/special/editor.css") && (path.ToLower().IndexOf("http://") != 0))
+			if ((path == FolderStyle1 + "/special/editor.css") && (path.ToLower().IndexOf("http://") != 0) && (path.ToLower().IndexOf("https://") != 0))
 			{
 				// The disk file is read as ASCII, so any non-ASCII bytes in editor.css turn into
 				// '?'.

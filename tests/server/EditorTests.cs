@@ -77,6 +77,22 @@ namespace DrameTec.Editor.Tests {
         }
 
         [Fact]
+        public void QuickFormat_CompactSiteSheetAndWebAddresses() {
+            string dir = Path.Combine(Path.GetTempPath(), "edqf" + Guid.NewGuid().ToString("N"));
+            File.Copy(Path.Combine(Request.Web, "ed_localization/en.xml"), Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "ed_localization")).FullName, "en.xml"));
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "qf")).FullName, "QuickFormat.css"), ".qa{color:red}/* Big */.qb/* after */{color:blue}");
+            string html = Get(e => e.QuickFormatFolder = "qf", dir);
+            Assert.Contains("hiddenClass=\"qa\">qa<", html);
+            Assert.Contains("hiddenClass=\"qb\">Big<", html);
+            // A sheet on another site is linked as it is; the list shows the embedded sheet's classes.
+            foreach (string web in new[] { "http://example.org/qf", "https://example.org/qf" }) {
+                html = Get(e => e.QuickFormatFolder = web);
+                Assert.Contains("href=\"" + web + "/QuickFormat.css?version=", html);
+                Assert.Contains("hiddenClass=\"qf_red\">Red text<", html);
+            }
+        }
+
+        [Fact]
         public void Localization_LanguageFileAndAccessibleLanguage() {
             string dir = Path.Combine(Path.GetTempPath(), "edloc" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dir, "ed_localization"));
