@@ -272,20 +272,20 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
     /// The rules run in order, so the order matters. Spaces are collapsed first, head/script/style
     /// tags are normalised before their bodies are removed, block tags become \r before every
     /// remaining tag is removed, and named entities are mapped before the catch-all &amp;xx; rule
-    /// deletes the rest.
+    /// deletes the rest. &amp;amp; is mapped last, so the &amp; it leaves is kept.
     /// </summary>
     static readonly string[,] stripTagRules = new string[,]
     {
         {"( )+", " "},
         {"<( )*head([^>])*>", "<head>"},
         {"(<( )*(/)( )*head( )*>)", "</head>"},
-        {"(<head>).*(</head>)", string.Empty},
+        {"(<head>).*?(</head>)", string.Empty},
         {"<( )*script([^>])*>", "<script>"},
         {"(<( )*(/)( )*script( )*>)", "</script>"},
-        {"(<script>).*(</script>)", string.Empty},
+        {"(<script>).*?(</script>)", string.Empty},
         {"<( )*style([^>])*>", "<style>"},
         {"(<( )*(/)( )*style( )*>)", "</style>"},
-        {"(<style>).*(</style>)", string.Empty},
+        {"(<style>).*?(</style>)", string.Empty},
         {"<( )*td([^>])*>(<( )*br( )*(/)*>)*", " "},
         {"(<( )*br( )*(/)*>)*( )*</td([^>])*>(<( )*br( )*(/)*>)*", ""},
         {"(\\r|\\n)*<( )*br( )*(/)*>", "\r"},
@@ -307,7 +307,8 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
         {"&copy;", "(c)"},
         {"&reg;", "(r)"},
         {"&nbsp;", " "},
-        {"&(.{2,6});", string.Empty}
+        {"&(?!amp;)(.{2,6});", string.Empty},
+        {"&amp;", "&"}
     };
 
     /// <summary>

@@ -68,9 +68,9 @@ namespace DrameTec.Editor.Tests {
 
         [Fact]
         public void PostBack_RaisesEventsWithDecodedContent() {
-            EditorPage p = Post("content_editor=" + HttpUtility.UrlEncode("&lt;p&gt;a &amp;lt; &quot;b&quot;&lt;/p&gt;&lt;br&gt;c") + "&content_submitted_editor=1");
-            Assert.Equal("submit:<p>a &lt; \"b\"</p><br>c;valid:True;", p.Log);
-            Assert.Equal("a < \"b\"\nc", p.Editor.PlainText);
+            EditorPage p = Post("content_editor=" + HttpUtility.UrlEncode("&lt;p&gt;a &amp;lt; &quot;b&quot; &amp;amp;&lt;/p&gt;&lt;br&gt;c") + "&content_submitted_editor=1");
+            Assert.Equal("submit:<p>a &lt; \"b\" &amp;</p><br>c;valid:True;", p.Log);
+            Assert.Equal("a < \"b\" &\nc", p.Editor.PlainText);
             Assert.Equal("changed;cancel;valid:True;", Post("content_editor=x&content_changed_editor=1&content_canceled_editor=1").Log);
             // Nothing flagged: no event; an empty editor ("<br />") fails the RequiredFieldValidator.
             Assert.Equal("valid:False;", Post("content_editor=" + HttpUtility.UrlEncode("&lt;br /&gt;") + "&content_submitted_editor=0").Log);
