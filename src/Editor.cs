@@ -2482,9 +2482,9 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
 
         if(isCallBackPanel && ScriptManagerHelperAJAXPage.IsAJAXPage)
         {
-            // Walks further up to the callback panel itself. This assumes it is an ancestor; if it
-            // is not, parent becomes null and the exception is swallowed by the catch below.
-            while (parent.GetType().FullName != "DrameTec.CallbackPanel")
+            // Walks further up to the callback panel itself. If it is no ancestor, the walk stops
+            // at the page, which has no RenderMethod.
+            while (parent != Page && parent.GetType().FullName != "DrameTec.CallbackPanel")
             {
                 parent = parent.Parent;
             }

@@ -39,6 +39,7 @@ describe('editor in AJAX panels', () => {
     const p = await open('Update.aspx');
     await started(p);
     await p.evaluate(() => { window.o1 = obj_ed1; obj_ed1.getDocument().body.innerHTML = '<p>two</p>'; });
+    await p.waitForFunction(() => window.obj_ed2 && obj_ed2.isActivated);
     await p.evaluate(() => { obj_ed2.getDocument().body.innerHTML = '<p>later</p>'; });
     await p.click('#partial');
     await p.waitForFunction(() => obj_ed1 != o1 && obj_ed1.isActivated);
@@ -63,10 +64,13 @@ describe('editor in AJAX panels', () => {
     await submit(p);
   });
 
-  it('callback panel with the ordinary render method: renders and starts at once', async () => {
+  it('callback panel with the ordinary render method, or a panel class derived from it: renders and starts at once', async () => {
     const p = await open('Ordinary.aspx');
     await started(p);
     assert.equal(await body(p), '<p>one</p>');
     assert.deepEqual(p.errors, []);
+    const derived = await open('Derived.aspx');
+    await started(derived);
+    assert.deepEqual(derived.errors, []);
   });
 });
