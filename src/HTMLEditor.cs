@@ -1241,8 +1241,8 @@ namespace DrameTec.Editor
 				
 				w.Flush();
 
-				// IconArray touches the file system and can throw. In that case the script written
-				// so far is appended again without the icon array.
+				// IconArray touches the file system and can throw. The script written so far is
+				// already in sb by then, so it is left without the icon array.
 				try
 				{
 					sb.Append(sw.GetStringBuilder().ToString());
@@ -1251,8 +1251,6 @@ namespace DrameTec.Editor
 				}
 				catch (Exception)
 				{
-					
-					sb.Append(sw.GetStringBuilder().ToString());
 				}
 
 				sb.Append("obj_" + getId() + ".openWait();");
