@@ -123,8 +123,9 @@ namespace DrameTec.Editor {
 
 
                 // The lock is held across dictionary loading so two requests cannot both build and
-                // store a speller for the same file; every path out of the loop reaches UnLock
-                // because exceptions are caught inside it.
+                // store a speller for the same file, and across checking, as the cached spellers,
+                // their user words and suggestions are shared by all requests. Every path reaches
+                // UnLock because exceptions are caught inside.
                 p.Application.Lock();
                 for (int i = 0; i < words.Count; i++) {
                     ok = false;
@@ -188,7 +189,6 @@ namespace DrameTec.Editor {
                         }
                     }
                 }
-                p.Application.UnLock();
 
                 if (ok) {
 
@@ -286,6 +286,7 @@ namespace DrameTec.Editor {
                     
                     }
                 }
+                p.Application.UnLock();
             }
             // Always called, even after an error, so the page can leave its waiting state; the
             // try/catch keeps a missing parent function from raising a script error.
