@@ -549,10 +549,10 @@ public partial class Editor
                     try {
                         _color = _color.Substring(1);
                         UInt32 i1 = UInt32.Parse(_color, System.Globalization.NumberStyles.HexNumber);
-                        // FromArgb takes the top byte as alpha, so six digits give alpha 0. The
+                        // FromArgb takes the top byte as alpha, so the colour is made opaque. The
                         // known-colour search that follows compares only R, G and B, and takes the
                         // first match.
-                        _BorderColor = _BorderColor = Color.FromArgb((int)i1);
+                        _BorderColor = _BorderColor = Color.FromArgb(255, Color.FromArgb((int)i1));
                         _BorderColor_ = "#" + _color;
                         Array knownColors = Enum.GetValues(typeof(KnownColor));
                         KnownColor[] kcs = new KnownColor[knownColors.Length];
@@ -598,7 +598,7 @@ public partial class Editor
                     try {
                         _color = _color.Substring(1);
                         UInt32 i1 = UInt32.Parse(_color, System.Globalization.NumberStyles.HexNumber);
-                        _BackgroundColor = _BackgroundColor = Color.FromArgb((int)i1);
+                        _BackgroundColor = _BackgroundColor = Color.FromArgb(255, Color.FromArgb((int)i1));
                         _BackgroundColor_ = "#" + _color;
                         Array knownColors = Enum.GetValues(typeof(KnownColor));
                         KnownColor[] kcs = new KnownColor[knownColors.Length];
