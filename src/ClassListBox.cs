@@ -107,8 +107,7 @@ namespace DrameTec.Editor
       string ret;
       StreamReader sr;
       // When getRealCSSPath returns CSSfile unchanged and it is no web address, the sheet is read
-      // from the site. Otherwise
-      // the copy embedded in this assembly is used.
+      // from the site. Otherwise the copy embedded in this assembly is used.
       string FileName = this.mainComponent.getRealCSSPath(CSSfile, "quickformat.css", "quickformat", "");
       if (FileName == CSSfile && FileName.ToLower().IndexOf("http://") != 0 && FileName.ToLower().IndexOf("https://") != 0)
 			{
