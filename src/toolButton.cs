@@ -267,35 +267,35 @@ namespace DrameTec.Editor
 					// Text-mode value falls back to the Design value when no Text-mode value is
 					// set.
 					str = str + "document.getElementById(\"" + buttonId() + "\").";
-					string str1;
-					string str2;
+					string designValue;
+					string textValue;
 					if (_DesignImg.Length > 0)
 					{
-						str2 = str1 = editorN.mainComponent.Page.ClientScript.GetWebResourceUrl(typeof (Editor), "DrameTec.Editor.Resources.Images." + _DesignImg);
+						textValue = designValue = editorN.mainComponent.Page.ClientScript.GetWebResourceUrl(typeof (Editor), "DrameTec.Editor.Resources.Images." + _DesignImg);
 						if (_TextImg.Length > 0)
 						{
-							str2 = editorN.mainComponent.Page.ClientScript.GetWebResourceUrl(typeof (Editor), "DrameTec.Editor.Resources.Images." + _TextImg);
+							textValue = editorN.mainComponent.Page.ClientScript.GetWebResourceUrl(typeof (Editor), "DrameTec.Editor.Resources.Images." + _TextImg);
 						}
 						str = str + "src";
 					}
 					else
 					{
-						str2 = str1 = _DesignText;
+						textValue = designValue = _DesignText;
 						if (_TextText.Length > 0)
 						{
-							str2 = _TextText;
+							textValue = _TextText;
 						}
 						str = str + "innerHTML";
 					}
 					// The values are embedded in double-quoted script strings, so inner double
 					// quotes are escaped. Backslashes and newlines are not escaped.
-					str1 = str1.Replace("\"", "\\\"");
-					str2 = str2.Replace("\"", "\\\"");
+					designValue = designValue.Replace("\"", "\\\"");
+					textValue = textValue.Replace("\"", "\\\"");
 					// For space and select types, the script is left as the dangling prefix
 					// "document.getElementById(...).", with no assignment after it.
 					if (_Type.ToLower() != "space" && _Type.ToLower() != "select")
 					{
-						str = str + "=(" + editorObj() + ".mode()==\"text\")?\"" + str2 + "\":\"" + str1 + "\";";
+						str = str + "=(" + editorObj() + ".mode()==\"text\")?\"" + textValue + "\":\"" + designValue + "\";";
 					}
 				}
 			}
@@ -385,28 +385,28 @@ namespace DrameTec.Editor
 				{
 					str = str + " class='HE_button'";
 				}
-				string str1 = "";
+				string mouseDownScript = "";
 				if (_Type.ToLower() == "mode")
 				{
 					// _waitSetMode blocks repeated mode changes while one is pending. It is reset
 					// only when the _chMode call returns false, so a successful call leaves
 					// resetting it to the client side.
-					str1 = str1 + "if(" + editorObj() + " && !" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated && (" + editorObj() + "._waitSetMode == null || typeof " + editorObj() + "._waitSetMode == 'undefined' || !" + editorObj() + "._waitSetMode)){";
-					str1 = str1 + editorObj() + "._waitSetMode = true;";
-					str1 = str1 + editorObj() + ".focusEditor(); if(!" + editorN.getId() + "_chMode('" + Value + "')) " + editorObj() + "._waitSetMode = false;}";
+					mouseDownScript = mouseDownScript + "if(" + editorObj() + " && !" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated && (" + editorObj() + "._waitSetMode == null || typeof " + editorObj() + "._waitSetMode == 'undefined' || !" + editorObj() + "._waitSetMode)){";
+					mouseDownScript = mouseDownScript + editorObj() + "._waitSetMode = true;";
+					mouseDownScript = mouseDownScript + editorObj() + ".focusEditor(); if(!" + editorN.getId() + "_chMode('" + Value + "')) " + editorObj() + "._waitSetMode = false;}";
 				}
 				else
 					if (_Type.ToLower() == "toggle" || _Type.ToLower() == "method")
 				{
 					if (this.Method.Length > 0)
 					{
-						str1 = str1 + "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ")if(!" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated){";
-						str1 = str1 + editorObj() + ".focusEditor();try{";
+						mouseDownScript = mouseDownScript + "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ")if(!" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated){";
+						mouseDownScript = mouseDownScript + editorObj() + ".focusEditor();try{";
 						// The "__submit" method is passed true instead of the element. If the
 						// editor object lacks the method, the catch calls a global function of the
 						// same name with (editor, element).
-						str1 = str1 + editorObj() + "." + this.Method + "(" + ((this.Method == "__submit")?"true":"this") + ");}catch(e){";
-						str1 = str1 + this.Method + "(" + editorObj() + ", this);}}";
+						mouseDownScript = mouseDownScript + editorObj() + "." + this.Method + "(" + ((this.Method == "__submit")?"true":"this") + ");}catch(e){";
+						mouseDownScript = mouseDownScript + this.Method + "(" + editorObj() + ", this);}}";
 					}
 				}
 				if (NoDown.Length == 0)
@@ -417,19 +417,19 @@ namespace DrameTec.Editor
 					{
 						if (_Type.ToLower() == "mode")
 						{
-							// Mode buttons act on click, not mouse down. str1 is cleared so the
-							// mode change is not also placed into onMouseDown, which then keeps
+							// Mode buttons act on click, not mouse down. mouseDownScript is cleared so
+							// the mode change is not also placed into onMouseDown, which then keeps
 							// only the _butDown preamble.
-							str = str + " onClick=\"try{" + str1 + " " + editorObj() + "._stopEvent(event);}catch(e){} return true;\"";
-							str1 = "";
+							str = str + " onClick=\"try{" + mouseDownScript + " " + editorObj() + "._stopEvent(event);}catch(e){} return true;\"";
+							mouseDownScript = "";
 						}
-						str1 = "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ") " + editorObj() + "._butDown(this);" + str1;
+						mouseDownScript = "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ") " + editorObj() + "._butDown(this);" + mouseDownScript;
 						str = str + " onMouseUp=\"if(" + editorObj() + "){" + editorObj() + "._butUp(this);} try{" + editorObj() + "._stopEvent(event);}catch(e){} return true;\"";
 					}
 				}
-				if (str1.Length > 0)
+				if (mouseDownScript.Length > 0)
 				{
-					str = str + " onMouseDown=\"try{" + str1 + " " + editorObj() + "._stopEvent(event);}catch(e){} return true;\"";
+					str = str + " onMouseDown=\"try{" + mouseDownScript + " " + editorObj() + "._stopEvent(event);}catch(e){} return true;\"";
 				}
 			}
 			if (Style.Length > 0)
@@ -452,17 +452,17 @@ namespace DrameTec.Editor
 			}
 			else
 			{
-				string str2 = editorN.mainComponent.getImagePath(name);
-				str = str + " src=\"" + str2 + "\"";
+				string imageSrc = editorN.mainComponent.getImagePath(name);
+				str = str + " src=\"" + imageSrc + "\"";
 				// Images named with "_n.gif" get an active variant. For example, "bold_n.gif"
 				// pairs with "bold_a.gif", and the client swaps between passive_src and
 				// active_src.
 				if (System.Text.RegularExpressions.Regex.IsMatch(name, "_n\\.gif", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
 				{
 					str = str + " but_status='_n'";
-					str = str + " passive_src=\"" + str2 + "\"";
-					string str3 = editorN.mainComponent.getImagePath(System.Text.RegularExpressions.Regex.Replace(name, "_n\\.gif", "_a.gif", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
-					str = str + " active_src=\"" + str3 + "\"";
+					str = str + " passive_src=\"" + imageSrc + "\"";
+					string activeSrc = editorN.mainComponent.getImagePath(System.Text.RegularExpressions.Regex.Replace(name, "_n\\.gif", "_a.gif", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
+					str = str + " active_src=\"" + activeSrc + "\"";
 				}
 				str = str + ">";
 			}
@@ -494,36 +494,36 @@ namespace DrameTec.Editor
 				{
 					str = str + " onMouseOver=\"if(" + editorObj() + ") " + editorObj() + "._butOver(this);\" onMouseOut=\"if(" + editorObj() + ") " + editorObj() + "._butOut(this);\"";
 				}
-				string str1 = "";
+				string mouseDownScript = "";
 				if (_Type.ToLower() == "mode")
 				{
-					str1 = str1 + "if(" + editorObj() + " && !" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated){";
-					str1 = str1 + editorObj() + ".focusEditor(); " + editorN.getId() + "_chMode('" + Value + "');}";
+					mouseDownScript = mouseDownScript + "if(" + editorObj() + " && !" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated){";
+					mouseDownScript = mouseDownScript + editorObj() + ".focusEditor(); " + editorN.getId() + "_chMode('" + Value + "');}";
 				}
 				else
 					if (_Type.ToLower() == "toggle" || _Type.ToLower() == "method")
 				{
 					if (this.Method.Length > 0)
 					{
-						str1 = str1 + "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ")if(!" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated){";
-						str1 = str1 + editorObj() + ".focusEditor();";
-						str1 = str1 + editorObj() + "._stopEvent(event);";
+						mouseDownScript = mouseDownScript + "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ")if(!" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated){";
+						mouseDownScript = mouseDownScript + editorObj() + ".focusEditor();";
+						mouseDownScript = mouseDownScript + editorObj() + "._stopEvent(event);";
 						// Unlike the image variant, the method is called with no element argument
 						// and has no fallback to a global function.
-						str1 = str1 + editorObj() + "." + this.Method + "(" + ((this.Method == "__submit")?"true":"") + ");}";
+						mouseDownScript = mouseDownScript + editorObj() + "." + this.Method + "(" + ((this.Method == "__submit")?"true":"") + ");}";
 					}
 				}
 				if (NoDown.Length == 0)
 				{
 					if (_Type.ToLower() != "toggle" || editorN.mainComponent.QuickTyping)
 					{
-						str1 = "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ") " + editorObj() + "._butDown(this);" + str1;
+						mouseDownScript = "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ") " + editorObj() + "._butDown(this);" + mouseDownScript;
 						str = str + " onMouseUp=\"if(" + editorObj() + "){" + editorObj() + "._stopEvent(event);" + editorObj() + "._butUp(this);}\"";
 					}
 				}
-				if (str1.Length > 0)
+				if (mouseDownScript.Length > 0)
 				{
-					str = str + " onMouseDown=\"" + str1 + "\"";
+					str = str + " onMouseDown=\"" + mouseDownScript + "\"";
 				}
 			}
 			if (Style.Length > 0)
@@ -557,27 +557,27 @@ namespace DrameTec.Editor
 			str = str + ">";
 			str = str + "<div";
 			str = str + " " + input;
-			string str1 = "";
+			string clickScript = "";
 			if (_Type.ToLower() == "mode")
 			{
-				str1 = str1 + "if(" + editorObj() + " && !" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated && (" + editorObj() + "._waitSetMode == null || typeof " + editorObj() + "._waitSetMode == 'undefined' || !" + editorObj() + "._waitSetMode)){";
-				str1 = str1 + editorObj() + "._waitSetMode = true;";
-				str1 = str1 + editorObj() + ".focusEditor(); if(!" + editorN.getId() + "_chMode('" + Value + "')) " + editorObj() + "._waitSetMode = false;}";
+				clickScript = clickScript + "if(" + editorObj() + " && !" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated && (" + editorObj() + "._waitSetMode == null || typeof " + editorObj() + "._waitSetMode == 'undefined' || !" + editorObj() + "._waitSetMode)){";
+				clickScript = clickScript + editorObj() + "._waitSetMode = true;";
+				clickScript = clickScript + editorObj() + ".focusEditor(); if(!" + editorN.getId() + "_chMode('" + Value + "')) " + editorObj() + "._waitSetMode = false;}";
 			}
 			else
 				if (_Type.ToLower() == "toggle" || _Type.ToLower() == "method")
 			{
 				if (this.Method.Length > 0)
 				{
-					str1 = str1 + "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ")if(!" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated){";
-					str1 = str1 + editorObj() + ".focusEditor();try{";
-					str1 = str1 + editorObj() + "." + this.Method + "(" + ((this.Method == "__submit")?"true":"this") + ");}catch(e){";
-					str1 = str1 + this.Method + "(" + editorObj() + ", this);}}";
+					clickScript = clickScript + "if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ")if(!" + editorObj() + ".isPopup() && " + editorObj() + ".isActivated){";
+					clickScript = clickScript + editorObj() + ".focusEditor();try{";
+					clickScript = clickScript + editorObj() + "." + this.Method + "(" + ((this.Method == "__submit")?"true":"this") + ");}catch(e){";
+					clickScript = clickScript + this.Method + "(" + editorObj() + ", this);}}";
 				}
 			}
-			if (str1.Length > 0)
+			if (clickScript.Length > 0)
 			{
-				str = str + " onClick=\"" + str1 + " try{" + editorObj() + "._stopEvent(event);}catch(e){} return true;\"";
+				str = str + " onClick=\"" + clickScript + " try{" + editorObj() + "._stopEvent(event);}catch(e){} return true;\"";
 			}
 			// Width and padding get "px" appended, while height is written raw, so DesignHeight
 			// must carry its own unit. The mixed button always uses the Design values at first
@@ -604,7 +604,7 @@ namespace DrameTec.Editor
 				// The placeholder text comes from the first localized "toolbar" node. "fontName"
 				// selects font-not-set, and any other method selects size-not-set. "not set" is
 				// used when no node exists.
-				string str = node == null?"not set":node.Attributes[((this.Method == "fontName")?"font-not-set":"size-not-set")].Value;
+				string notSetText = node == null?"not set":node.Attributes[((this.Method == "fontName")?"font-not-set":"size-not-set")].Value;
 				output.Write("<div id=\"" + buttonId() + "\">");
 				// The Additional text becomes the label style for custom selects. Double quotes
 				// are changed to single quotes so the style attribute cannot be closed early.
@@ -652,7 +652,7 @@ namespace DrameTec.Editor
 					{
 						output.Write(" onClick=\"if(" + editorObj() + " && !" + editorObj() + "._wasFocused) return false; if(" + editorObj() + ")if(!" + editorObj() + ".isPopup()){this.parentNode.value=this.value;" + editorObj() + "." + this.Method + "(this.parentNode,event);}\"");
 					}
-					output.Write(" >" + str + "</option>");
+					output.Write(" >" + notSetText + "</option>");
 				}
 				if (options.Count > 0)
 				{
@@ -682,32 +682,31 @@ namespace DrameTec.Editor
 			}
 			else
 			{
-				string str1 = "";
-				string str2 = "";
-				str2 = " id=\"" + buttonId() + "\"";
+				string buttonHtml = "";
+				string attributes = " id=\"" + buttonId() + "\"";
 				if (Title.Length > 0)
 				{
 					// Mode buttons look up their tooltip under "_chMode", and other buttons under
 					// their Method name. Title is used when no localized entry exists.
-					str2 = str2 + " title=\"" + getTitle((_Type.ToLower() == "mode")?"_chMode":this.Method, Title) + "\"";
+					attributes = attributes + " title=\"" + getTitle((_Type.ToLower() == "mode")?"_chMode":this.Method, Title) + "\"";
 				}
 				// If both DesignImg and DesignText are empty, nothing is written, yet the script
 				// from chModeJs and updateToolbarJs may still reference this id.
 				if (_DesignImg.Length > 0 && _DesignText.Length > 0)
 				{
-					str1 = mixedHTML(_DesignImg, _DesignText, str2, box);
+					buttonHtml = mixedHTML(_DesignImg, _DesignText, attributes, box);
 				}
 				else
 					if (_DesignText.Length > 0)
 				{
-					str1 = spanHTML(_DesignText, str2);
+					buttonHtml = spanHTML(_DesignText, attributes);
 				}
 				else
 						if (_DesignImg.Length > 0)
 				{
-					str1 = imageHTML(_DesignImg, str2, box);
+					buttonHtml = imageHTML(_DesignImg, attributes, box);
 				}
-				output.Write(str1);
+				output.Write(buttonHtml);
 			}
 		}
 		/// <summary>
