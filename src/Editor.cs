@@ -185,8 +185,8 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
     /// </summary>
     internal const uint toolBarHeight = 28;
 	internal const uint toolBarHeightIE = 38;
-	internal const uint rowIncreament = 33;
-	internal const uint rowIncreamentIE = 29;
+	internal const uint rowIncrement = 33;
+	internal const uint rowIncrementIE = 29;
 	internal const uint panelDiffer = 88;
 	internal const uint panelDifferIE = 89;
 	internal const uint QF_Differ = 64;
@@ -213,7 +213,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
     uint totalWidth = 0;
 
 	/// <summary>
-	/// barRows counts separator buttons. Each row adds rowIncreament px to the toolbar and takes
+	/// barRows counts separator buttons. Each row adds rowIncrement px to the toolbar and takes
 	/// the same amount from the edit panel.
 	/// </summary>
 	public int barRows = 0;
@@ -1974,11 +1974,11 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
     {
         get
         {
-            if (mad_FontNames == null) mad_FontNames = new FontNamesClassItems();
-            return mad_FontNames;
+            if (m_AddFontNames == null) m_AddFontNames = new FontNamesClassItems();
+            return m_AddFontNames;
         }
     }
-    FontNamesClassItems mad_FontNames;
+    FontNamesClassItems m_AddFontNames;
 
     [
      NotifyParentProperty(true),
@@ -2021,11 +2021,11 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
     {
         get
         {
-            if (mad_FontSizes == null) mad_FontSizes = new FontSizesClassItems();
-            return mad_FontSizes;
+            if (m_AddFontSizes == null) m_AddFontSizes = new FontSizesClassItems();
+            return m_AddFontSizes;
         }
     }
-    FontSizesClassItems mad_FontSizes;
+    FontSizesClassItems m_AddFontSizes;
 
     [
      NotifyParentProperty(true),
@@ -2087,7 +2087,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
     }
 
     bool qRendered;
-    bool wasRend;
+    bool wasRendered;
     HTMLEditor _HTMLEditor;
     ClassListBox _ClassListBox;
     internal bool isCallBackPanel;
@@ -2216,7 +2216,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
                 was_CreateChildControls = false;
             }
             output.Write(getHTML(Page));
-            wasRend = true;
+            wasRendered = true;
             return;
         }
         // Set by OnLoad when the editor sits in a callback panel that loads on demand; only styles
@@ -2225,7 +2225,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
         
         if(Page!=null && !was_CreateChildControls) _CreateChildControls(Page);
         if(Page!=null) Page.VerifyRenderingInServerForm(this);
-        if(!was_CreateChildControls || wasRend)
+        if(!was_CreateChildControls || wasRendered)
         {
             if( was_CreateChildControls )
             {
@@ -2234,7 +2234,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
                 was_CreateChildControls = false;
             }
             output.Write(getHTML(Page));
-            wasRend = true;
+            wasRendered = true;
             return;
         }
         HTMLEditor._regScript(HTMLEditor._getScript(false));
@@ -2263,7 +2263,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
         // any code held back in qPreRender placed in front of it.
         if( Page!=null && isCallBackPanel && Page.IsPostBack && ScriptManagerHelperAJAXPage.IsAJAXPage && ScriptManagerHelperAJAXPage.IsCallback )
         {
-            ScriptManagerHelperAJAXPage.RegisterScript(this,getId() + "_start_obout_ajax","var qawqa=null;" + (preload_code==null? "" : preload_code) + "try{" + getId() + "_start();}catch(e){}");
+            ScriptManagerHelperAJAXPage.RegisterScript(this,getId() + "_start_obout_ajax",(preload_code==null? "" : preload_code) + "try{" + getId() + "_start();}catch(e){}");
         }
         // After a partial postback, the start function is called again as a startup script; errors
         // are caught in the browser.
@@ -2353,7 +2353,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
     /// </summary>
     public string getHTML(Page page)
     {
-        ScriptManagerHelperAJAXPage = new ScriptManagerHelperAJAXPage(this); ;
+        ScriptManagerHelperAJAXPage = new ScriptManagerHelperAJAXPage(this);
 
         ScriptManagerHelper = new ScriptManagerHelper(this);
         
@@ -3431,11 +3431,11 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
         
         // These run on uint before the cast. A result below zero wraps around to a huge value,
         // which becomes negative after the cast and so still fails the check that follows.
-        bHeight = (int)(toolBarHeight + rowIncreament*barRows);
-        bHeightIE = (int)(toolBarHeightIE + rowIncreamentIE*barRows);
+        bHeight = (int)(toolBarHeight + rowIncrement*barRows);
+        bHeightIE = (int)(toolBarHeightIE + rowIncrementIE*barRows);
         
-        pHeight = (int)(panelHeight - rowIncreament*barRows);
-        pHeightIE = (int)(panelHeightIE - rowIncreamentIE*barRows);
+        pHeight = (int)(panelHeight - rowIncrement*barRows);
+        pHeightIE = (int)(panelHeightIE - rowIncrementIE*barRows);
         if(pHeightIE <= 0 || pHeight <= 0) throw new Exception("The height is too small to fit Editor.");
         // With no bottom toolbar, its 31px is given back to the edit panel.
         if(!Submit && !ModeSwitch && !PreviewMode && !Cancel)
@@ -3450,7 +3450,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
         // Other browsers at runtime get QF_Height px. IE without a fixed toolbar gets an
         // expression chosen by compatMode. Every other case, design time included, gets
         // QF_HeightIE px.
-        if(ShowQuickFormat) ClassListBox.mStyle = "height:" + (!Design() && !IE(page) ? QF_Height.ToString() + "px;" : (!Design() && !FixedToolBar) ? "expression(((document.compatMode==\"BackCompat\")?" + QF_HeightIE.ToString() + ":" + QF_Height.ToString().ToString() + ")+\"px\")" : QF_HeightIE.ToString()+"px");
+        if(ShowQuickFormat) ClassListBox.mStyle = "height:" + (!Design() && !IE(page) ? QF_Height.ToString() + "px;" : (!Design() && !FixedToolBar) ? "expression(((document.compatMode==\"BackCompat\")?" + QF_HeightIE.ToString() + ":" + QF_Height.ToString() + ")+\"px\")" : QF_HeightIE.ToString()+"px");
     }
     
     /// <summary>
@@ -3917,13 +3917,13 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
                     opts.Add(opt);
                 }
                 // AddFontNames is always appended after either the custom or the default list.
-                if(mad_FontNames != null && mad_FontNames.Count > 0)
+                if(m_AddFontNames != null && m_AddFontNames.Count > 0)
                 {
-                    for(int j = 0; j < mad_FontNames.Count; j++)
+                    for(int j = 0; j < m_AddFontNames.Count; j++)
                     {
                         Option opt = new Option();
-                        opt.Value = mad_FontNames[j].Family;
-                        opt.Text = mad_FontNames[j].Name;
+                        opt.Value = m_AddFontNames[j].Family;
+                        opt.Text = m_AddFontNames[j].Name;
                         opts.Add(opt);
                     }
                 }
@@ -3985,13 +3985,13 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
                     opt.Text = "7 (36 pt)";
                     opts.Add(opt);
                 }
-                if(mad_FontSizes != null && mad_FontSizes.Count > 0)
+                if(m_AddFontSizes != null && m_AddFontSizes.Count > 0)
                 {
-                    for(int j = 0; j < mad_FontSizes.Count; j++)
+                    for(int j = 0; j < m_AddFontSizes.Count; j++)
                     {
                         Option opt = new Option();
-                        opt.Value = mad_FontSizes[j].Size;
-                        opt.Text = mad_FontSizes[j].Name;
+                        opt.Value = m_AddFontSizes[j].Size;
+                        opt.Text = m_AddFontSizes[j].Name;
                         opts.Add(opt);
                     }
                 }
@@ -4034,7 +4034,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
 	{
 		try
 		{
-			return page.Request.Browser.Browser.ToUpper().IndexOf("IE") > -1 ? true : false;
+			return page.Request.Browser.Browser.ToUpper().IndexOf("IE") > -1;
 		}
 		catch
 		{
@@ -4045,7 +4045,7 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
 	{
 		try
 		{
-			return page.Request.Browser.Browser.ToUpper().IndexOf("SAFARI") > -1 ? true : false;
+			return page.Request.Browser.Browser.ToUpper().IndexOf("SAFARI") > -1;
 		}
 		catch
 		{
@@ -4059,24 +4059,22 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
         {
             return path + param;
         }
-		string to_ret = "";
-		string path2 = "";
+		string physicalPath = "";
 		try
 		{
 			if(Design())
 			{
 				if(cdh == null)cdh = new ControlDesignerHelper();
-				path2 = cdh.MapPath(path);
+				physicalPath = cdh.MapPath(path);
 			}
-			else path2 = System.Web.HttpContext.Current.Server.MapPath(path);
+			else physicalPath = System.Web.HttpContext.Current.Server.MapPath(path);
 		}
 		catch
 		{
 			return Page.ClientScript.GetWebResourceUrl(typeof(Editor), "DrameTec.Editor.Resources.CSS." + subfolder + (subfolder.Length == 0 ? "" : ".") + name);
 		}
-		if(File.Exists(path2))to_ret = path + param;
-		else to_ret = Page.ClientScript.GetWebResourceUrl(typeof(Editor), "DrameTec.Editor.Resources.CSS." + subfolder + (subfolder.Length == 0 ? "" : ".") + name);
-        return to_ret;
+		if(File.Exists(physicalPath)) return path + param;
+		return Page.ClientScript.GetWebResourceUrl(typeof(Editor), "DrameTec.Editor.Resources.CSS." + subfolder + (subfolder.Length == 0 ? "" : ".") + name);
 	}
 	internal string testPopupPath(string name)
 	{
@@ -4085,46 +4083,42 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
 		{
 			return "";
 		}
-		string str = "";
-		string path2 = "";
+		string physicalPath = "";
 		try
 		{
 			if(Design())
 			{
 				if(cdh == null)cdh = new ControlDesignerHelper();
-				path2 = cdh.MapPath(path);
+				physicalPath = cdh.MapPath(path);
 			}
-			else path2 = System.Web.HttpContext.Current.Server.MapPath(path);
+			else physicalPath = System.Web.HttpContext.Current.Server.MapPath(path);
 		}
 		catch
 		{
 			return Page.ClientScript.GetWebResourceUrl(typeof(Editor), "DrameTec.Editor.Resources.html." + name + ".html");
 		}
-		if(File.Exists(path2))str = "";
-		else str = Page.ClientScript.GetWebResourceUrl(typeof(Editor), "DrameTec.Editor.Resources.html." + name + ".html");
-		return str;
+		if(File.Exists(physicalPath)) return "";
+		return Page.ClientScript.GetWebResourceUrl(typeof(Editor), "DrameTec.Editor.Resources.html." + name + ".html");
 	}
 	internal string getImagePath(string name)
 	{
 		string path = (PathPrefix.Length > 0 ? PathPrefix : "") + StyleFolder + "/" + name;
-		string to_ret = "";
-		string path2 = "";
+		string physicalPath = "";
 		try
 		{
 			if(Design())
 			{
 				if(cdh == null)cdh = new ControlDesignerHelper();
-				path2 = cdh.MapPath(path);
+				physicalPath = cdh.MapPath(path);
 			}
-			else path2 = System.Web.HttpContext.Current.Server.MapPath(path);
+			else physicalPath = System.Web.HttpContext.Current.Server.MapPath(path);
 		}
 		catch
 		{
 			return Page.ClientScript.GetWebResourceUrl(typeof(Editor), "DrameTec.Editor.Resources.Images." + name);
 		}
-		if(File.Exists(path2))to_ret = path;
-		else to_ret = Page.ClientScript.GetWebResourceUrl(typeof(Editor), "DrameTec.Editor.Resources.Images." + name);
-		return to_ret;
+		if(File.Exists(physicalPath)) return path;
+		return Page.ClientScript.GetWebResourceUrl(typeof(Editor), "DrameTec.Editor.Resources.Images." + name);
 	}
 	internal bool testFilePath(string name)
 	{
@@ -4133,35 +4127,32 @@ public partial class Editor : Control, INamingContainer, IPostBackEventHandler ,
 			return true;
 		}
 		string path = Regex.Replace(name, @"(\?[^\?]*)$", "");
-		bool to_ret = false;
-		string path2 = "";
+		string physicalPath = "";
 		try
 		{
 			if(Design())
 			{
 				if(cdh == null)cdh = new ControlDesignerHelper();
-				path2 = cdh.MapPath(path);
+				physicalPath = cdh.MapPath(path);
 			}
-			else path2 = System.Web.HttpContext.Current.Server.MapPath(path);
+			else physicalPath = System.Web.HttpContext.Current.Server.MapPath(path);
 		}
 		catch
 		{
 			return false;
 		}
-		if(File.Exists(path2))to_ret = true;
-		else to_ret = false;
-		return to_ret;
+		return File.Exists(physicalPath);
 	}
     
     /// <summary>
-    /// Stops at the page. If the editor is not under the page, ctf becomes null and the loop
+    /// Stops at the page. If the editor is not under the page, control becomes null and the loop
     /// throws.
     /// </summary>
     internal bool isItVisibleNow()
     {
-        for (Control ctf = this; ctf != Page; ctf = ctf.Parent)
+        for (Control control = this; control != Page; control = control.Parent)
         {
-            if (!ctf.Visible) return false;
+            if (!control.Visible) return false;
         }
         return true;
     }
