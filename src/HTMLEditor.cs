@@ -286,8 +286,8 @@ namespace DrameTec.Editor
 			} 
 			else
 			{
-				Assembly ass = System.Reflection.Assembly.GetExecutingAssembly();
-				System.IO.Stream manifestResourceStream = ass.GetManifestResourceStream("DrameTec.Editor.Resources.CSS.special.editor.css");
+				Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
+				System.IO.Stream manifestResourceStream = asm.GetManifestResourceStream("DrameTec.Editor.Resources.CSS.special.editor.css");
 
 				sr = new StreamReader(manifestResourceStream);
 			}
@@ -377,23 +377,23 @@ namespace DrameTec.Editor
 			string ret = "[";
 			if (Directory.Exists(HttpContext.Current.Server.MapPath(FolderIcon)))
 			{
-				string[] fa = Directory.GetDirectories(HttpContext.Current.Server.MapPath(FolderIcon));
+				string[] folders = Directory.GetDirectories(HttpContext.Current.Server.MapPath(FolderIcon));
 				int i = 0;
 				int j;
-				foreach (string f in fa)
+				foreach (string folder in folders)
 				{
-					string fn = Path.GetFileName(f);
-					string[] ffa = Directory.GetFiles(f);
+					string folderName = Path.GetFileName(folder);
+					string[] files = Directory.GetFiles(folder);
 					j = 0;
-					ret += ((i > 0) ? "," : "") + "[\"" + fn + "\",[";
-					foreach (string ff in ffa)
+					ret += ((i > 0) ? "," : "") + "[\"" + folderName + "\",[";
+					foreach (string file in files)
 					{
-						string ext = Path.GetExtension(ff).ToLower();
+						string ext = Path.GetExtension(file).ToLower();
 						// Only .gif, .jpg, .jpeg and .png files are listed, and the extension
 						// check ignores case.
 						if (ext == ".gif" || ext == ".jpg" || ext == ".jpeg" || ext == ".png")
 						{
-							ret += ((j > 0) ? "," : "") + "\"" + Path.GetFileName(ff) + "\"";
+							ret += ((j > 0) ? "," : "") + "\"" + Path.GetFileName(file) + "\"";
 							j++;
 						}
 					}
@@ -724,8 +724,8 @@ namespace DrameTec.Editor
 			// configured, en-US is used.
 			if (mainComponent.Dictionaries.Count > 0)
 			{
-				string l1 = "";
-				string l2 = "";
+				string dictionaryFiles = "";
+				string dictionaryLangs = "";
 				for (int i = 0; i < mainComponent.Dictionaries.Count; i++)
 				{
 					if (mainComponent.Dictionaries[i].FileName.Length > 0)
@@ -733,15 +733,15 @@ namespace DrameTec.Editor
 						// The separator depends on the list index, not on how many entries have
 						// been written. If the first dictionary is skipped, the list starts with a
 						// space.
-						if (i > 0) l1 += " ";
-						l1 += mainComponent.Dictionaries[i].FileName;
-						if (i > 0) l2 += " ";
-						l2 += "[" + mainComponent.Dictionaries[i].DisplayName.Replace(" ", "") + "]";
+						if (i > 0) dictionaryFiles += " ";
+						dictionaryFiles += mainComponent.Dictionaries[i].FileName;
+						if (i > 0) dictionaryLangs += " ";
+						dictionaryLangs += "[" + mainComponent.Dictionaries[i].DisplayName.Replace(" ", "") + "]";
 					}
 				}
 
-				w.Write("obj_" + getId() + "._dictionaries = \"" + l1 + "\";");
-				w.Write("obj_" + getId() + "._dictionariesLangs = \"" + l2 + "\";");
+				w.Write("obj_" + getId() + "._dictionaries = \"" + dictionaryFiles + "\";");
+				w.Write("obj_" + getId() + "._dictionariesLangs = \"" + dictionaryLangs + "\";");
 			}
 			else
 			{
@@ -1132,21 +1132,21 @@ namespace DrameTec.Editor
 					w.Write("document.getElementById(\"" + editPanel.getId() + "\").style.height =\"" + (mainComponent.pHeightIE - 1) + "px\";");
 					w.Write("}");
 				}
-				w.Write("var qwe = document.getElementById(\"" + topToolBar.getId() + "\");");
+				w.Write("var visibleElem = document.getElementById(\"" + topToolBar.getId() + "\");");
 				// Walks up from the toolbar element to the body. If any ancestor has display:none,
-				// qwe is set to null, and the editor is then treated as hidden.
-				w.Write("while(qwe && qwe.tagName && qwe.tagName.toUpperCase() != 'BODY')");
+				// visibleElem is set to null, and the editor is then treated as hidden.
+				w.Write("while(visibleElem && visibleElem.tagName && visibleElem.tagName.toUpperCase() != 'BODY')");
 				w.Write("{");
-				w.Write("if(qwe.style && qwe.style.display && qwe.style.display.toUpperCase() == 'NONE')");
+				w.Write("if(visibleElem.style && visibleElem.style.display && visibleElem.style.display.toUpperCase() == 'NONE')");
 				w.Write("{");
-				w.Write("qwe = null;");
+				w.Write("visibleElem = null;");
 				w.Write("break;");
 				w.Write("}");
-				w.Write("qwe = qwe.parentNode;");
+				w.Write("visibleElem = visibleElem.parentNode;");
 				w.Write("}");
 				if (!mainComponent.FixedToolBar)
 				{
-					w.Write("if(qwe != null && " + mainComponent.Show.ToString().ToLower() + " )");
+					w.Write("if(visibleElem != null && " + mainComponent.Show.ToString().ToLower() + " )");
 					w.Write("{");
 					w.Write("var barElem  = document.getElementById(\"" + topToolBar.getId() + "\");");
 					w.Write("if(document.all && document.compatMode != \"BackCompat\" && navigator.userAgent.toLowerCase().indexOf(\"msie 7\") != -1)");
@@ -1166,7 +1166,7 @@ namespace DrameTec.Editor
 				}
 				else
 				{
-					w.Write("if(qwe != null && " + mainComponent.Show.ToString().ToLower() + " && document.compatMode != \"BackCompat\" )");
+					w.Write("if(visibleElem != null && " + mainComponent.Show.ToString().ToLower() + " && document.compatMode != \"BackCompat\" )");
 					w.Write("{");
 					w.Write("var txaElem  = document.getElementById(\"" + editPanel.getId() + "\");");
 					w.Write("txaElem.style.height = parseInt(txaElem.style.height) -8+\"px\";");
@@ -1184,7 +1184,7 @@ namespace DrameTec.Editor
 
 				w.Write("obj_" + getId() + "._StartEnd = " + mainComponent.CaretPosition.ToString().ToLower() + ";");
 				w.Write("obj_" + getId() + ".mainDivVisible = " + mainComponent.Show.ToString().ToLower() + ";");
-				w.Write("if(qwe==null) obj_" + getId() + ".mainDivVisible = false;");
+				w.Write("if(visibleElem==null) obj_" + getId() + ".mainDivVisible = false;");
 
 				if (!mainComponent.FixedToolBar)
 				{
