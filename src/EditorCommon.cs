@@ -548,11 +548,11 @@ public partial class Editor
                 {
                     try {
                         _color = _color.Substring(1);
-                        UInt32 i1 = UInt32.Parse(_color, System.Globalization.NumberStyles.HexNumber);
+                        UInt32 rgb = UInt32.Parse(_color, System.Globalization.NumberStyles.HexNumber);
                         // FromArgb takes the top byte as alpha, which six digits leave at 0, so the
                         // colour is made opaque. The known-colour search that follows compares only
                         // R, G and B, and takes the first match.
-                        _BorderColor = _BorderColor = Color.FromArgb(255, Color.FromArgb((int)i1));
+                        _BorderColor = Color.FromArgb(255, Color.FromArgb((int)rgb));
                         _BorderColor_ = "#" + _color;
                         Array knownColors = Enum.GetValues(typeof(KnownColor));
                         KnownColor[] kcs = new KnownColor[knownColors.Length];
@@ -597,8 +597,8 @@ public partial class Editor
                 {
                     try {
                         _color = _color.Substring(1);
-                        UInt32 i1 = UInt32.Parse(_color, System.Globalization.NumberStyles.HexNumber);
-                        _BackgroundColor = _BackgroundColor = Color.FromArgb(255, Color.FromArgb((int)i1));
+                        UInt32 rgb = UInt32.Parse(_color, System.Globalization.NumberStyles.HexNumber);
+                        _BackgroundColor = Color.FromArgb(255, Color.FromArgb((int)rgb));
                         _BackgroundColor_ = "#" + _color;
                         Array knownColors = Enum.GetValues(typeof(KnownColor));
                         KnownColor[] kcs = new KnownColor[knownColors.Length];
