@@ -202,16 +202,16 @@ namespace DrameTec.Editor {
                             if (spellwords[i].Length > 0) {
                                 // A word counts as misspelt only when no loaded dictionary accepts
                                 // it.
-                                bool checkallcountryes = true;
+                                bool unknownToAll = true;
                                 for (int j = 0; j < list_spell.Count; j++) {
                                     if (((Spelling)list_spell[j]).TestWord(spellwords[i])) {
-                                        checkallcountryes = false;
+                                        unknownToAll = false;
                                         break;
                                     }
                                 }
 
                                 bool add = false;
-                                if (checkallcountryes) {
+                                if (unknownToAll) {
                                     ArrayList suggestions = new ArrayList();
                                     for (int j = 0; j < list_spell.Count; j++) {
                                         Spelling s = ((Spelling)list_spell[j]);
@@ -234,17 +234,17 @@ namespace DrameTec.Editor {
                                         if (s.Suggestions.Count > 0) {
                                             for (int ii = 0; ii < s.Suggestions.Count; ii++) {
                                                 string tmp = ((Word)s.Suggestions[ii]).Text;
-                                                bool errr = false;
+                                                bool duplicate = false;
                                                 // Suggestions are de-duplicated by text across
                                                 // dictionaries; the first dictionary to offer a word
                                                 // keeps its language tag.
                                                 for (int k = 0; k < suggestions.Count; k++) {
                                                     if (((Word)suggestions[k]).Text == tmp) {
-                                                        errr = true;
+                                                        duplicate = true;
                                                         break;
                                                     }
                                                 }
-                                                if (!errr) {
+                                                if (!duplicate) {
                                                     ((DrameTec.SpellChecker.Dictionary.Word)s.Suggestions[ii]).Language = (string)langSpell[(int)list_lang[j]];
                                                     suggestions.Add(s.Suggestions[ii]);
                                                 }

@@ -66,16 +66,16 @@ namespace DrameTec.Editor
 					//---
 
 					BindingFlags bindingFlags = BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Public;
-					PropertyInfo IsCallBack =
+					PropertyInfo isCallbackProperty =
 						smType.GetProperty("IsCallback", bindingFlags);
 					// With no IsCallback property the page still counts as an AJAX page, and
 					// isCallback stays false.
-					if (IsCallBack == null) break;
+					if (isCallbackProperty == null) break;
 					try
 					{
 						// Any failure reading the property, including a non-bool value, is
 						// swallowed and leaves isCallback false.
-						this.isCallback = (bool)IsCallBack.GetValue(AJAXSM, null);
+						this.isCallback = (bool)isCallbackProperty.GetValue(AJAXSM, null);
 					}
 					catch { }
 
@@ -103,10 +103,10 @@ namespace DrameTec.Editor
 			if (IsAJAXPage)
 			{
 				//---register script with the AJAX page
-				MethodInfo rsm = smType.GetMethod("RegisterScript", new Type[] { typeof(string), typeof(string) });
+				MethodInfo registerScript = smType.GetMethod("RegisterScript", new Type[] { typeof(string), typeof(string) });
 				// Throws if the AJAX page type has no public RegisterScript(string, string), since
-				// rsm is then null.
-				rsm.Invoke(AJAXSM, new object[] { ScriptKey, script });
+				// registerScript is then null.
+				registerScript.Invoke(AJAXSM, new object[] { ScriptKey, script });
 			}
 		}
 
@@ -156,11 +156,11 @@ namespace DrameTec.Editor
 			if (IsAJAXPage)
 			{
 				//---register stylesheet file with the AJAX page
-				MethodInfo rcin = smType.GetMethod("RegisterStyleFile", new Type[] { typeof(string), typeof(string) });
+				MethodInfo registerStyleFile = smType.GetMethod("RegisterStyleFile", new Type[] { typeof(string), typeof(string) });
 
 				// Like RegisterScript, fails when the page type lacks a matching RegisterStyleFile
 				// method.
-				rcin.Invoke(AJAXSM, new object[] { StyleFileKey, StyleFilePath });
+				registerStyleFile.Invoke(AJAXSM, new object[] { StyleFileKey, StyleFilePath });
 			}
 
 		}

@@ -166,11 +166,11 @@ namespace DrameTec.Editor
             tooltipsNodes = (ns.Count == 0) ? ns : editorN.local.getCollection(ns[0], "button");
 
             ns = editorN.local.getCollection(null, "toolbar");
-            System.Xml.XmlNode n1 = (ns.Count == 0) ? null : ns[0];
+            System.Xml.XmlNode toolbarNode = (ns.Count == 0) ? null : ns[0];
             // When a toolbar node exists it must carry both toggle attributes, since a missing one
             // has no Value to read. Without the node the labels fall back to "" and "Disable".
-            toggle_on = (n1 != null) ? n1.Attributes["toggle-on"].Value : "";
-            toggle_off = (n1 != null) ? n1.Attributes["toggle-off"].Value : "Disable";
+            toggle_on = (toolbarNode != null) ? toolbarNode.Attributes["toggle-on"].Value : "";
+            toggle_off = (toolbarNode != null) ? toolbarNode.Attributes["toggle-off"].Value : "Disable";
 
             StringBuilder returnValue = new StringBuilder();
             returnValue.Append("<script type=\"text/javascript\">");
