@@ -4,12 +4,12 @@ namespace DrameTec.Editor
 {
 	
 	/// <summary>
-	/// Represents the method that will handle the <see cref="Editor.ShowSubmitChanges"/> event 
+	/// Represents the method that will handle the <see cref="Editor.ClickSubmit"/> event 
 	/// </summary>
 	public delegate void ClickSubmitEventHandler(object sender, EventArgs e);
 	
 	/// <summary>
-	/// Represents the method that will handle the <see cref="Editor.ShowCancelChanges"/> event 
+	/// Represents the method that will handle the <see cref="Editor.ClickCancel"/> event 
 	/// </summary>
 	public delegate void ClickCancelEventHandler(object sender, EventArgs e);
 	
