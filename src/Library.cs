@@ -37,7 +37,7 @@ namespace DrameTec.Editor {
                     try {
                         // The constructor is used only as a probe: if it throws, the language
                         // counts as unsupported.
-                        Localization tmp = new Localization(path, clan, page, false, false);
+                        new Localization(path, clan, page, false, false);
                         al = clan;
                     } catch {
                         continue;
