@@ -559,11 +559,10 @@ public partial class Editor
                         Array.Copy(knownColors, kcs, knownColors.Length);                            
                         for(int i = 0; i < kcs.Length; i++)
                         {
-                            KnownColor kc = kcs[i];
-                            Color c_ = Color.FromKnownColor(kc);
-                            if(c_.R == _BorderColor.R && c_.G == _BorderColor.G && c_.B == _BorderColor.B)
+                            Color knownColor = Color.FromKnownColor(kcs[i]);
+                            if(knownColor.R == _BorderColor.R && knownColor.G == _BorderColor.G && knownColor.B == _BorderColor.B)
                             {
-                                _BorderColor = c_;
+                                _BorderColor = knownColor;
                                 break;
                             }
                         }
@@ -605,11 +604,10 @@ public partial class Editor
                         Array.Copy(knownColors, kcs, knownColors.Length);                            
                         for(int i = 0; i < kcs.Length; i++)
                         {
-                            KnownColor kc = kcs[i];
-                            Color c_ = Color.FromKnownColor(kc);
-                            if(c_.R == _BackgroundColor.R && c_.G == _BackgroundColor.G && c_.B == _BackgroundColor.B)
+                            Color knownColor = Color.FromKnownColor(kcs[i]);
+                            if(knownColor.R == _BackgroundColor.R && knownColor.G == _BackgroundColor.G && knownColor.B == _BackgroundColor.B)
                             {
-                                _BackgroundColor = c_;
+                                _BackgroundColor = knownColor;
                                 break;
                             }
                         }
